@@ -1,0 +1,12 @@
+namespace TalnoVo.Smart.Core.Data
+{
+	/// <summary>
+	/// Severity of a calculation error entry.
+	/// </summary>
+	public enum ErrorEntryLevel
+	{
+		Error,
+		Warning,
+		Hint
+	}
+}

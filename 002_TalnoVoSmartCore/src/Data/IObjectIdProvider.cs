@@ -1,0 +1,10 @@
+namespace TalnoVo.Smart.Core.Data
+{
+	/// <summary>
+	/// Supplies ids for new entities.
+	/// </summary>
+	public interface IObjectIdProvider
+	{
+		int GetNextId();
+	}
+}

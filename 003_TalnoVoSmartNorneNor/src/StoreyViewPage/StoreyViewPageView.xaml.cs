@@ -1,0 +1,60 @@
+using TalnoVo.Smart.NorneNorBase;
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace TalnoVo.Smart.NorneNor.StoreyViewPage
+{
+    [XamlFilePathAttribute("StoreyViewPage\\StoreyViewPageView.xaml")]
+    public partial class StoreyViewPageView : CustomPageView
+    {
+        /// <summary>
+        /// Set by CreatePageViewModel, which CreateAndBindPageViewModel is expected to call; stays
+        /// null if construction failed.
+        /// </summary>
+        private StoreyViewPageViewModel _viewModel;
+
+        public StoreyViewPageView(INavigationData aNavigationData)
+        {
+            try
+            {
+                InitializeComponent();
+
+                // ObjectID.Value throws if ObjectID is null; the catch then leaves the page
+                // without a view model.
+                CreateAndBindPageViewModel(aNavigationData.ObjectID.Value, null);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        protected override BaseSmartViewModel CreatePageViewModel(int anId, object aAdditionalData)
+        {
+            _viewModel = new StoreyViewPageViewModel(ApplicationManagerSingleton.Current, anId);
+            return _viewModel;
+        }
+
+        /// <summary>
+        /// Swaps the 2x2 grid between layouts. Landscape: toolbar is a vertical strip in column 0
+        /// spanning both rows, plan in column 1. Portrait: toolbar is a horizontal bar across row
+        /// 1, plan across row 0.
+        /// </summary>
+        protected override void OnSizeAllocated(double width, double height)
+        {
+            bool IsPortrait = height > width;
+
+            Toolbar.SetValue(Grid.RowProperty, IsPortrait ? 1 : 0);
+            Toolbar.SetValue(Grid.RowSpanProperty, IsPortrait ? 1 : 2);
+            Toolbar.SetValue(StackLayout.OrientationProperty, IsPortrait ? StackOrientation.Horizontal : StackOrientation.Vertical);
+            Toolbar.SetValue(Grid.ColumnSpanProperty, IsPortrait ? 2 : 1);
+
+
+            StoreyImageViewControl.SetValue(Grid.RowSpanProperty, IsPortrait ? 1 : 2);
+            StoreyImageViewControl.SetValue(Grid.ColumnProperty, IsPortrait ? 0 : 1);
+            StoreyImageViewControl.SetValue(Grid.ColumnSpanProperty, IsPortrait ? 2 : 1);
+
+            base.OnSizeAllocated(width, height);
+        }
+    }
+}
