@@ -1,5 +1,3 @@
-using TalnoVo.Controls.Helpers;
-using TalnoVo.Controls.Objects;
 using System;
 using Xamarin.Forms;
 
