@@ -14,7 +14,7 @@ namespace TalnoVo.Smart.Core
     /// service answers back onto existing local records. ToInfrastructure methods build a fresh
     /// object; UpdateDbtFromInfrastructure methods overwrite fields in place.
     /// </summary>
-    public class DbInfrastructureConverter
+    public static class DbInfrastructureConverter
     {
         /// <summary>
         /// A null record yields an empty transfer object rather than null, so callers can always
@@ -152,7 +152,7 @@ namespace TalnoVo.Smart.Core
         /// Nested expression values are converted through the ExpressionSimple overload, so a null
         /// nested value becomes an empty object rather than null.
         /// </summary>
-        public static Infra.MobileAppGeneralSettings ToInfrastructure(Dbt.GeneralSettings aDbtObject)
+        public static Infra.MobileAppGeneralSettings ToInfrastructure(this Dbt.GeneralSettings aDbtObject)
         {
             var lInfra = new Infra.MobileAppGeneralSettings();
             if (aDbtObject != null)
@@ -487,7 +487,7 @@ namespace TalnoVo.Smart.Core
         /// The generated converter never returns null, so the null check always passes.
         /// aDebugSettings and aStaticProjectData must be non-null or this throws.
         /// </summary>
-        public static Infra.MobileAppProject ToInfrastructure(Dbt.Project aDbtObject, MainModule.DebugSettings aDebugSettings, Dbt.StaticProjectData aStaticProjectData,
+        public static Infra.MobileAppProject ToInfrastructure(this Dbt.Project aDbtObject, MainModule.DebugSettings aDebugSettings, Dbt.StaticProjectData aStaticProjectData,
             string aCurrentCultureInfoName, string aOSName, string aOSVersion)
         {
             var lInfra = ToInfrastructureGenerated(aDbtObject);
@@ -511,7 +511,7 @@ namespace TalnoVo.Smart.Core
         /// The designer fields stay unset when aStaticProjectData is null. PartnerEmail is always
         /// written, even if it is null.
         /// </summary>
-        public static Infra.MobileAppProjectData ToInfrastructure(Dbt.ProjectData aDbtObject, Dbt.StaticProjectData aStaticProjectData, string aPartnerEmail)
+        public static Infra.MobileAppProjectData ToInfrastructure(this Dbt.ProjectData aDbtObject, Dbt.StaticProjectData aStaticProjectData, string aPartnerEmail)
         {
             var lInfra = ToInfrastructureGenerated(aDbtObject);
             if (aStaticProjectData != null)
@@ -603,7 +603,7 @@ namespace TalnoVo.Smart.Core
         /// Builds a storey with its rooms and manifolds. aDbtObject must be non-null here, because
         /// its Id is read without a check.
         /// </summary>
-        public static Infra.MobileAppStorey ToInfrastructure(Dbt.Storey aDbtObject, Dbt.UnitOfWorkForSmart aUnitOfWorkForSmart)
+        public static Infra.MobileAppStorey ToInfrastructure(this Dbt.Storey aDbtObject, Dbt.UnitOfWorkForSmart aUnitOfWorkForSmart)
         {
             var lInfra = ToInfrastructureGenerated(aDbtObject);
             if (lInfra != null)

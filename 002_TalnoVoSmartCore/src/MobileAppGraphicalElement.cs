@@ -1,4 +1,3 @@
-using TalnoVo.Controls.Xamarin;
 using System.Runtime.Serialization;
 
 namespace TalnoVo.Smart.Core

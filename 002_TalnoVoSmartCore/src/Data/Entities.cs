@@ -5,7 +5,6 @@ using SQLiteNetExtensions.Attributes;
 using System;
 using System.Linq;
 using System.Xml.Serialization;
-using TalnoVo.Smart.Core.Compatibility;
 
 namespace TalnoVo.Smart.Core.Data
 {

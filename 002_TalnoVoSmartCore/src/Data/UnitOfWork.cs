@@ -80,7 +80,7 @@ namespace TalnoVo.Smart.Core.Data
 			BeforeSave();
 
 			// The set to write is fixed before validation and BeforeSave run.
-			var entitiesToSave = _entityMap.Values.Where(e => e.State != EntityState.Clean).ToArray();
+			var entitiesToSave = _entityMap.Values.Where(e => e.State != EntityState.Default).ToArray();
 			if (entitiesToSave.Any())
 			{
 				foreach (var entityToSave in entitiesToSave.Where(e => e.State != EntityState.Deleted))

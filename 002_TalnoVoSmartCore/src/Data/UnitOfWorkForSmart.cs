@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
-using TalnoVo.BaseCore;
 using TalnoVo.Smart.Core.DataPropagation;
 
 namespace TalnoVo.Smart.Core.Data
@@ -952,7 +951,7 @@ namespace TalnoVo.Smart.Core.Data
 
         /// <summary>
         /// Spacings made for this system take priority. If there are none, the project's
-        /// system-independent spacings, where ForSystem is null, are returned instead. The result
+        /// system-independent spacings, where ForSystem is 0, are returned instead. The result
         /// may still be empty.
         /// </summary>
         public List<PipeSpacing> GetAllPipeSpacingsForProjectAndSystem(int parentId, int aSystem)
@@ -962,7 +961,7 @@ namespace TalnoVo.Smart.Core.Data
                 var result = GetAllWithChildren<PipeSpacing>(x => x.ProjectId == parentId && x.ForSystem == aSystem);
                 if (result == null || result.Count == 0)
                 {
-                    result = GetAllWithChildren<PipeSpacing>(x => x.ProjectId == parentId && x.ForSystem == null);
+                    result = GetAllWithChildren<PipeSpacing>(x => x.ProjectId == parentId && x.ForSystem == 0);
                 }
                 return result;
             }
@@ -1075,7 +1074,7 @@ namespace TalnoVo.Smart.Core.Data
             // The second constructor never sets it, which leaves it at 0 unless set later.
             if (!DisableSettingLastModificationDate && (ProjectIdForDataPropagation != 0))
             {
-                var anyModified = GetObjectsInEntityMap().Any(e => e.State != EntityState.Unmodified);
+                var anyModified = GetObjectsInEntityMap().Any(e => e.State != EntityState.Default);
                 if (anyModified)
                 {
                     // A save that only deletes objects does not count as a modification. For

@@ -1,4 +1,3 @@
-using TalnoVo.Controls.Xamarin;
 using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.Core.DataPropagation;
 using System;
@@ -44,8 +43,8 @@ namespace TalnoVo.Smart.Core.MainModule
             {
                 // Example with three storeys: 0 has ground below and heated space above, 1 is
                 // heated on both sides, 2 has attic above.
-                var surroundingAboveType = storyNr < aHeated.Length - 1 ? SurroundingAboveType.AnotherHeatedRoom : SurroundingAboveType.Attic;
-                var surroundingUnderType = storyNr > 0 ? SurroundingUnderType.AnotherHeatedRoom : SurroundingUnderType.Ground;
+                var surroundingAboveType = storyNr < aHeated.Length - 1 ? SurroundingAboveType.Other_storey : SurroundingAboveType.Outside_air;
+                var surroundingUnderType = storyNr > 0 ? SurroundingUnderType.Other_storey : SurroundingUnderType.Ground;
                 storyCollection.Add(CreateStorey(aDatasource, project.Id, storyNr++, aHeated[s], aTemperature[s], aIsBelowGround[s], surroundingAboveType, surroundingUnderType));
             }
             // Only the top storey gets this flag, after all storeys exist.
