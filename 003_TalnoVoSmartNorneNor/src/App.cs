@@ -2,11 +2,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using TalnoVo.Smart.NorneNorBase;
-using TalnoVo.Smart.NorneNorBase.ApplicationManager;
 using TalnoVo.Smart.NorneNor.MainPage;
 
 namespace TalnoVo.Smart.NorneNor {
-  [XamlFilePath ("App.xaml")]
   public partial class App : Xamarin.Forms.Application {
     public App () {
       InitializeComponent ();

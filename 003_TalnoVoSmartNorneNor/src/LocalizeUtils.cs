@@ -66,10 +66,10 @@ namespace TalnoVo.Smart.NorneNor
         {
             switch (aValue)
             {
-                case SurroundingAboveType.OtherStorey:
+                case SurroundingAboveType.Other_storey:
                     return TextResources.StoreySurroundingOtherStorey;
 
-                case SurroundingAboveType.AirOutside:
+                case SurroundingAboveType.Outside_air:
                     return TextResources.StoreySurroundingOutsideAir;
 
                 default:
@@ -83,10 +83,10 @@ namespace TalnoVo.Smart.NorneNor
         {
             switch (aValue)
             {
-                case SurroundingUnderType.OtherStorey:
+                case SurroundingUnderType.Other_storey:
                     return TextResources.StoreySurroundingOtherStorey;
 
-                case SurroundingUnderType.AirOutside:
+                case SurroundingUnderType.Outside_air:
                     return TextResources.StoreySurroundingOutsideAir;
 
                 case SurroundingUnderType.Ground:

@@ -16,7 +16,7 @@ namespace TalnoVo.Smart.NorneNor
         /// Order of preference: another unfilled room on the same storey, then the next heated
         /// storey, then results.
         /// </summary>
-        public static INavigationData GetNextPageNavigationData(UnitOfWorkForSmart aDataSource, int aProjectId, int aCurrStoreyId, int aCurrRoomId)
+        public static INavigationData GetNextPageNavigationData(UnitOfWorkForSmart aDataSource, int aProjectId, int aCurrStoreyId, int aCurrRoomId = 0)
         {
             // The current room is skipped, so finishing it moves on even if it is still marked
             // unfilled.

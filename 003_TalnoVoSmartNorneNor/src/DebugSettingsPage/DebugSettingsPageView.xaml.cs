@@ -4,7 +4,6 @@ using TalnoVo.Smart.NorneNorBase;
 
 namespace TalnoVo.Smart.NorneNor.DebugSettingsPage
 {
-    [XamlFilePath("DebugSettingsPage\\DebugSettingsPageView.xaml")]
     public partial class DebugSettingsPageView : CustomPageView
     {
         public DebugSettingsPageView(INavigationData aNavigationData)

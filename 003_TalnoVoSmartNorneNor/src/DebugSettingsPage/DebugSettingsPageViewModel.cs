@@ -9,8 +9,6 @@ using Xamarin.Forms;
 
 using TalnoVo.Smart.NorneNorBase;
 
-using TalnoVo.Smart.Core.Enums;
-using TalnoVo.Smart.Core.Utils;
 using TalnoVo.Smart.NorneNor;
 using TalnoVo.Smart.NorneNor.StartPage;
 using TalnoVo.Smart.NorneNor.MenuPage;

@@ -1,22 +1,17 @@
 using System;
 using TalnoVo.Smart.NorneNorBase;
-using Plugin.Media;
-using Plugin.Media.Abstractions;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using TalnoVo.Smart.NorneNor.CustomControls;
-using Xamarin.Essentials;
 
 namespace TalnoVo.Smart.NorneNor.GeneralPage
 {
 	public partial class GeneralPageView : CustomPageView, IDisposable
 	{
-		public GeneralPageView(INavigationData aNavigationData) : base()
+		public GeneralPageView(INavigationData aNavigationData) : base(aNavigationData)
 		{
 			InitializeComponent();
 
 
-            CreateAndBindPageViewModel(0, null);
+            CreateAndBindPageViewModel(0, aNavigationData?.AdditionalData);
 
             // The resize handler is attached only when this page type was also the previously
             // opened one, so returning here keeps the spacing selection in view.
@@ -29,7 +24,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
             ScrollToBottom();
         }
 
-        public new void Dispose()
+        public override void Dispose()
         {
             base.Dispose();
             // Detach the handler so later size changes no longer scroll this page.

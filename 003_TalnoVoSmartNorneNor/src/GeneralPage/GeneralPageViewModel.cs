@@ -261,7 +261,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
         {
             // These arrays are passed unchanged to project creation; each new project and each
             // template gets the same initial values.
-            return MainModule.DataManager.CreateProject(DataSource, DataSource.GetStaticProjectData().PacketCode,
+            return Core.MainModule.DataManager.CreateProject(DataSource, DataSource.GetStaticProjectData().PacketCode,
                 new[] { false, true, false },
                 new double?[] { 10, null, 10 },
                 new[] { true, false, false });
@@ -447,14 +447,14 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
             {
                 var allChoiceLists = GetAllChoicesLists();
 
-                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.FloorSystem, null), SystemTypeItemsSource);
+                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.System, null), SystemTypeItemsSource);
                 // Pipe, plate and screed lists are filtered by the selected floor system; the
                 // manifold list falls back to the unfiltered list when that system has none of its
                 // own.
-                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.FloorPipe, GeneralSettings.FloorSystem), PipeTypeItemsSource);
-                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.FloorSystemPlate, GeneralSettings.FloorSystem), SelectedSystemPlatesTypeItemsSource);
-                var manifoldTypeChoiceList = GetChoiceList(allChoiceLists, ChoiceListKind.Manifold, GeneralSettings.FloorSystem) ??
-                                             GetChoiceList(allChoiceLists, ChoiceListKind.Manifold, null);
+                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.Pipe, GeneralSettings.FloorSystem), PipeTypeItemsSource);
+                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.SystemPlate, GeneralSettings.FloorSystem), SelectedSystemPlatesTypeItemsSource);
+                var manifoldTypeChoiceList = GetChoiceList(allChoiceLists, ChoiceListKind.ManifoldType, GeneralSettings.FloorSystem) ??
+                                             GetChoiceList(allChoiceLists, ChoiceListKind.ManifoldType, null);
                 FillChoiceListFromDb(manifoldTypeChoiceList, ManifoldTypeItemsSource);
                 FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.ManifoldCabinet, GeneralSettings.Manifold), ManifoldCabinetItemsSource);
                 FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.ManifoldSet, GeneralSettings.Manifold), ManifoldSetItemsSource);
@@ -544,25 +544,25 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
             var pipeSpacings = DataSource.GetAllPipeSpacingsForProjectAndSystem(_activeProject.Id, SelectedSystemType?.Metka ?? 0);
             if (aResetToAuto)
             {
-                MainModule.PipeSpacingHelper.SetIsSelectedDefault(pipeSpacings);
+                Core.MainModule.PipeSpacingHelper.SetIsSelectedDefault(pipeSpacings);
             }
             else
             {
-                MainModule.PipeSpacingHelper.SetIsSelected(pipeSpacings, GeneralSettings?.PipeSpacing ?? 0);
+                Core.MainModule.PipeSpacingHelper.SetIsSelected(pipeSpacings, GeneralSettings?.PipeSpacing ?? 0);
             }
 
             // In auto mode the stored spacing becomes the sum of the selected items, so it always
             // matches the default selection.
             if (GeneralSettings != null && aResetToAuto)
             { 
-                var sum = MainModule.PipeSpacingHelper.GetSelectedItemSum(pipeSpacings);
+                var sum = Core.MainModule.PipeSpacingHelper.GetSelectedItemSum(pipeSpacings);
                 GeneralSettings.PipeSpacing = sum;
             }
 
             OnPropertyChanged(nameof(AvailableSpacingModel));
             // Selected spacing names are joined with "; ", for example two items named 15 and 20
             // give "15; 20".
-            AvailableSpacingValues = String.Join("; ", MainModule.PipeSpacingHelper.GetSelectedNames(pipeSpacings));
+            AvailableSpacingValues = String.Join("; ", Core.MainModule.PipeSpacingHelper.GetSelectedNames(pipeSpacings));
             AvailableSpacingUnit = GeneralSettings != null ? GeneralSettings.PipeSpacingUnit : string.Empty;
         }
 
@@ -802,7 +802,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
                 // The previous pipe is kept when the new system offers it; otherwise the first
                 // pipe is chosen, and with an empty list the setting stays as it was.
                 var previousPipeTypeMetka = SelectedPipeType?.Metka ?? 0; //po zmianie systemu przywracamy poprzedni wybor
-                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.FloorPipe, GeneralSettings?.FloorSystem), PipeTypeItemsSource);
+                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.Pipe, GeneralSettings?.FloorSystem), PipeTypeItemsSource);
                 var pt = PipeTypeItemsSource.FirstOrDefault(cli => cli.Metka == previousPipeTypeMetka);
                 if (pt != null)
                 {
@@ -814,7 +814,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
                 }
                 
                 var previuosSelectedSystemPlatesTypeMetka = SelectedSystemPlatesType?.Metka ?? 0; 
-                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.FloorSystemPlate, GeneralSettings?.FloorSystem), SelectedSystemPlatesTypeItemsSource);
+                FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.SystemPlate, GeneralSettings?.FloorSystem), SelectedSystemPlatesTypeItemsSource);
                 var ssp = SelectedSystemPlatesTypeItemsSource.FirstOrDefault(cli => cli.Metka == previuosSelectedSystemPlatesTypeMetka);
                 if (ssp != null)
                 {
@@ -836,7 +836,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
                     Screed = ScreedItemsSource.Any() ? ScreedItemsSource.First() : null;
 
 
-                var manifoldTypeChoiceList = GetChoiceList(allChoiceLists, ChoiceListKind.Manifold, GeneralSettings?.FloorSystem);
+                var manifoldTypeChoiceList = GetChoiceList(allChoiceLists, ChoiceListKind.ManifoldType, GeneralSettings?.FloorSystem);
                 // The manifold list is left as it was when the new system has no manifold list of
                 // its own.
                 if (manifoldTypeChoiceList != null)

@@ -8,7 +8,6 @@ using TalnoVo.Smart.NorneNor.MenuPage;
 using TalnoVo.Smart.NorneNor.StartPage;
 using TalnoVo.Smart.NorneNorBase;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
-using TalnoVo.Smart.NorneNorBase.Menu;
 using TalnoVo.Smart.Lang.Resources;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -38,7 +37,7 @@ namespace TalnoVo.Smart.NorneNor.MainPage
 
             MasterBehavior = MasterBehavior.Popover;
 
-            Detail = new NavigationPage(_menuPageView.ViewModel.GetSelectedPage());
+            Detail = new NavigationPage(_menuPageView.ViewModel.GetSelectedPage(null));
 
             _menuPageView.ViewModel.OpenPageFunc = OpenPage;
             _menuPageView.ViewModel.HideMenuFunc = HideMenu;
@@ -98,7 +97,7 @@ namespace TalnoVo.Smart.NorneNor.MainPage
 
         private static int UpdateStaticProjectData(SQLiteHandler aSqliteHandler, ObjectIdProvider aObjectIdProvider)
         {
-            var unitOfWork = new UnitOfWorkForSmart(aSqliteHandler, aObjectIdProvider);
+            var unitOfWork = new UnitOfWorkForSmart(aSqliteHandler, aObjectIdProvider, 0);
             var staticProjectData = unitOfWork.GetStaticProjectData();
 
             var flavorResourceProvider = ApplicationManagerSingleton.Current.DependencyServiceProvider.Get<IFlavorResourceProvider>();

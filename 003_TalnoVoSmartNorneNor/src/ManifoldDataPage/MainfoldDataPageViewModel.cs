@@ -88,7 +88,7 @@ namespace TalnoVo.Smart.NorneNor.ManifoldDataPage
         /// </summary>
         public ObservableCollection<ChoiceListEntry> ManifoldTypeItemsSource =>
             _manifoldTypeChoiceList ?? (_manifoldTypeChoiceList =
-           GetChoiceList(ChoiceListKind.OuvDevTyp, GeneralSettings.FloorSystem));
+           GetChoiceList(ChoiceListKind.ManifoldType, GeneralSettings.FloorSystem));
 
         public ChoiceListEntry SelectedManifoldType
         {
@@ -154,7 +154,7 @@ namespace TalnoVo.Smart.NorneNor.ManifoldDataPage
         /// </summary>
         public ObservableCollection<ChoiceListEntry> ManifoldCabinetItemsSource =>
             _manifoldCabinetChoiceList ?? (_manifoldCabinetChoiceList =
-           GetChoiceList(ChoiceListKind.OuvDevObud, Manifold.Type));
+           GetChoiceList(ChoiceListKind.ManifoldCabinet, Manifold.Type));
 
         public ChoiceListEntry ManifoldCabinet
         {

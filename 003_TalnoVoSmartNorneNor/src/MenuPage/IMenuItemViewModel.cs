@@ -1,6 +1,5 @@
 using System;
 using TalnoVo.Smart.NorneNorBase;
-using TalnoVo.Formula.Std;
 
 namespace TalnoVo.Smart.NorneNor.MenuPage
 {

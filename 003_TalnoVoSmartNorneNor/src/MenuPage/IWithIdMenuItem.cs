@@ -1,4 +1,3 @@
-using TalnoVo.Formula.Std;
 
 namespace TalnoVo.Smart.NorneNor.MenuPage
 {

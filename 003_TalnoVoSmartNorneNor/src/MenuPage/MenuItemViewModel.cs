@@ -48,7 +48,7 @@ namespace TalnoVo.Smart.NorneNor.MenuPage
     {
     }
 
-	public class HtmlViewerMenuItemViewModel : MenuItemViewModelBase, IHtmlViewerMenuItem
+	public class HtmlViewerMenuItemViewModel : MenuItemViewModelBase, IHtmlViewerMenuItem, ICommonMenuItem
 	{
         public string HtmlDataName { get; set; }
         public string PageTitle { get; set; }

@@ -8,7 +8,6 @@ using TalnoVo.Smart.NorneNorBase;
 namespace TalnoVo.Smart.NorneNor.MenuPage
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("MenuPage\\MenuPageView.xaml")]
     public partial class MenuPageView : ContentPage
     {
         public MenuPageView()
@@ -27,7 +26,7 @@ namespace TalnoVo.Smart.NorneNor.MenuPage
             BindingContext = ViewModel = new MenuPageViewModel(ApplicationManagerSingleton.Current);
         }
 
-        public ListView ListView
+        public Xamarin.Forms.ListView ListView
         {
             get { return listView; }
         }

@@ -40,7 +40,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectPage
         /// </summary>
         public float RowHeight => StoreyViewModel.RowHeight / 2 - (Device.RuntimePlatform == "iOS" ? 1 : 0);
 
-        public string ButtonText => _addOrDeleteStoreyType == AddOrDeleteStoreyType.DeleteCurrentStorey ? "-" : "+";
+        public string ButtonText => _addOrDeleteStoreyType == AddOrDeleteStoreyType.DeleteStorey ? "-" : "+";
 
         public Command StoreyActionCommand => new Command(StoreyAction);
 
@@ -60,7 +60,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectPage
 
             try
             {
-                if (_addOrDeleteStoreyType == AddOrDeleteStoreyType.DeleteCurrentStorey)
+                if (_addOrDeleteStoreyType == AddOrDeleteStoreyType.DeleteStorey)
                 {
                     if (!StoreyViewModel.Owner.CanDeleteStorey())
                     {
@@ -88,7 +88,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectPage
 
         void StoreyActionInternal()
         {
-            if (_addOrDeleteStoreyType == AddOrDeleteStoreyType.DeleteCurrentStorey)
+            if (_addOrDeleteStoreyType == AddOrDeleteStoreyType.DeleteStorey)
                 StoreyManager.DeleteStorey(StoreyViewModel.DataSource, StoreyViewModel.ProjectId, StoreyViewModel.Storey.Id);
             else
                 StoreyManager.AddStorey(StoreyViewModel.DataSource, StoreyViewModel.ProjectId, StoreyViewModel.Storey.Id, _addOrDeleteStoreyType);

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TalnoVo.Smart.NorneNor.ResultsPage
 {
-    [XamlFilePath("ResultsPage\\ResultsPageView.xaml")] 
     public partial class ResultsPageView : CustomPageView
     {
         /// <summary>

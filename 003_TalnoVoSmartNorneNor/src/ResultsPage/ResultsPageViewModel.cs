@@ -8,7 +8,6 @@ using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.NorneNor.ProjectPage;
 using TalnoVo.Smart.NorneNorBase;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
-using TalnoVo.Smart.Lang.Localizer;
 using TalnoVo.Smart.Lang.Resources;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -185,7 +184,7 @@ namespace TalnoVo.Smart.NorneNor.ResultsPage
 			[DebuggerStepThrough]
 			get
             {
-				return _isShowMaterialsBtnEnabled && ResultsFileInfoList.Any(rfi => rfi.ResultFileType == ResultFileType.Material);
+				return _isShowMaterialsBtnEnabled && ResultsFileInfoList.Any(rfi => rfi.ResultFileType == ResultFileType.Materials);
 			}
 		}
 		
@@ -201,7 +200,7 @@ namespace TalnoVo.Smart.NorneNor.ResultsPage
 			get
             {
 				// Same rule as the materials button, for a stored Params report.
-				return _isShowParametersBtnEnabled && ResultsFileInfoList.Any(rfi => rfi.ResultFileType == ResultFileType.Params);
+				return _isShowParametersBtnEnabled && ResultsFileInfoList.Any(rfi => rfi.ResultFileType == ResultFileType.Parameters);
 			}
 		}
 

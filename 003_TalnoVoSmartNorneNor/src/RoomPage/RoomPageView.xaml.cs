@@ -12,10 +12,20 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
     /// <summary>
     /// Характеристики помещения
     /// </summary>
-    [XamlFilePath("RoomPage\\RoomPageView.xaml")]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RoomPageView : CustomPageView, IDisposable
     {
         private bool _isFullyLoadedPage = false;
+
+		/// <summary>
+		/// Constructor
+		/// </summary>
+        public RoomPageView()
+        {
+            // Builds the controls declared in the page's XAML; named elements stay null until this
+            // runs, so any setup touching them must come after.
+            InitializeComponent();
+        }
 
         /// <summary>
         /// Конструктор
@@ -61,8 +71,9 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
         }
         #endregion
 
-        public void Dispose()
+        public override void Dispose()
         {
+            base.Dispose();
             // Detaches the handler so the page stops reacting to size changes once disposed.
             SizeChanged -= GeneralPageView_SizeChanged;
         }

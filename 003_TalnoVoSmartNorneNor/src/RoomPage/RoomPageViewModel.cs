@@ -2,8 +2,6 @@ using TalnoVo.Controls;
 using TalnoVo.Controls.Utils;
 using TalnoVo.Smart.Core;
 using TalnoVo.Smart.Core.Data;
-using TalnoVo.Smart.Core.DataManagers;
-using TalnoVo.Smart.Core.DataProviders;
 using TalnoVo.Smart.Core.MainModule;
 using TalnoVo.Smart.NorneNor.CustomControls;
 using TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView;
@@ -94,7 +92,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
 
         public ReadOnlyObservableCollection<RoomType> RoomTypes =>
             _roomTypes ??
-            (_roomTypes = new ReadOnlyObservableCollection<RoomType>(new ObservableCollection<RoomType>(MainModule.DataManager.GetBufferedRoomTypesForProject(DataSource, ApplicationManager.ProjectID))));
+            (_roomTypes = new ReadOnlyObservableCollection<RoomType>(new ObservableCollection<RoomType>(Core.MainModule.DataManager.GetBufferedRoomTypesForProject(DataSource, ApplicationManager.ProjectID))));
         private ReadOnlyObservableCollection<RoomType> _roomTypes;
 
         /// <summary>
@@ -171,7 +169,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
         #region Underfloor slab
 
         public ReadOnlyObservableCollection<TypPGWithLang> PGTypes => _pgTypes ??
-            (_pgTypes = new ReadOnlyObservableCollection<TypPGWithLang>(new ObservableCollection<TypPGWithLang>(new TypPGWithLang[] { new TypPGWithLang(TypPG.Standard), new TypPGWithLang(TypPG.HeatedConnectors) })));
+            (_pgTypes = new ReadOnlyObservableCollection<TypPGWithLang>(new ObservableCollection<TypPGWithLang>(new TypPGWithLang[] { new TypPGWithLang(TypPG.Standardowa), new TypPGWithLang(TypPG.OgrzewanePrzylaczami) })));
         private ReadOnlyObservableCollection<TypPGWithLang> _pgTypes;
 
         public int SelectedPGTypeItemIndex
@@ -269,7 +267,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
         {
             get
             {
-                var choiceList = DataSource.GetChoiceListForProject(ProjectId, ChoiceListKind.Coverings);
+                var choiceList = DataSource.GetChoiceListForProject(ProjectId, ChoiceListKind.Covering);
                 return _coverings ??
                     (_coverings = new ObservableCollection<ChoiceListEntry>(DataSource.GetAllChoiceListEntrysForChoiceList(choiceList?.Id ?? 0)));
             }
@@ -536,8 +534,8 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
             {
                 switch (TypPG)
                 {
-                    case TypPG.Standard: return TextResources.strTypPGStandardowa;
-                    case TypPG.HeatedConnectors: return TextResources.strTypPGOgrzewanePrzylaczami;
+                    case TypPG.Standardowa: return TextResources.strTypPGStandardowa;
+                    case TypPG.OgrzewanePrzylaczami: return TextResources.strTypPGOgrzewanePrzylaczami;
                     default: return "?";
                 }
             }

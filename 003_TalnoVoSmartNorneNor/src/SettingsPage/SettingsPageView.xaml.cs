@@ -7,7 +7,7 @@ using ControllController = TalnoVo.Smart.NorneNorBase.ApplicationManagerSingleto
 
 namespace TalnoVo.Smart.NorneNor.SettingsPage
 {
-    [XamlCompilation(options: XamlCompilationOptions.Compile)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingsPageView : CustomPageView
     {
         /// <summary>

@@ -64,7 +64,7 @@ namespace TalnoVo.Smart.NorneNor.SettingsPage
         private void GoButtonClicked()
         {
             var naviagtionData = new NavigationData(typeof(StartPageView));
-            if (!ValidatePage(NavigationDirection.Forwards, naviagtionData.TargetType))
+            if (!ValidatePage(NavigationDirection.Forward, naviagtionData.TargetType))
             {
                 return;
             }

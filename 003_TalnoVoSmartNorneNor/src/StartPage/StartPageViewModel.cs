@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using TalnoVo.Smart.NorneNorBase;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
-using TalnoVo.Smart.NorneNorBase.Menu;
 using TalnoVo.Smart.Lang.Resources;
 using Xamarin.Forms;
 

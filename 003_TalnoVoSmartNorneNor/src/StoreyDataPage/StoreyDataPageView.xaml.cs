@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace TalnoVo.Smart.NorneNor.StoreyDataPage;
-[XamlFilePath("StoreyDataPage\\StoreyDataPageView.xaml")]
 public partial class StoreyDataPageView : CustomPageView
 {
   /// <summary>

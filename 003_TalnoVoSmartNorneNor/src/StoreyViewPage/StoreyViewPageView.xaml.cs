@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace TalnoVo.Smart.NorneNor.StoreyViewPage
 {
-    [XamlFilePathAttribute("StoreyViewPage\\StoreyViewPageView.xaml")]
     public partial class StoreyViewPageView : CustomPageView
     {
         /// <summary>

@@ -2,12 +2,8 @@ using TalnoVo.Smart.Core;
 using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView;
 using TalnoVo.Smart.NorneNor.StoreyDataPage;
-using TalnoVo.Smart.NorneNor.StoreyImage.DrawingToolspace;
-using TalnoVo.Smart.NorneNor.StoreyShowingControl;
 using TalnoVo.Smart.NorneNor.VisualItems;
 using TalnoVo.Smart.NorneNorBase;
-using TalnoVo.Smart.NorneNorBase.NavigatorManagerNS;
-using TalnoVo.Smart.NorneNorBase.NotificationSystem;
 
 using System;
 using System.Linq;
@@ -102,7 +98,7 @@ namespace TalnoVo.Smart.NorneNor.StoreyViewPage
 		{
 			get
 			{
-				var storeyName = MainModule.StoreyManager.GetStoreyName(Storey, "[" + Lang.Resources.TextResources.rsNoName + "]");
+				var storeyName = Core.MainModule.StoreyManager.GetStoreyName(Storey, "[" + Lang.Resources.TextResources.rsNoName + "]");
 				var title = Lang.Resources.TextResources.strSekcjeRzutLong + ": " + storeyName;
 				return title;
 			}

@@ -22,7 +22,7 @@ namespace TalnoVo.Smart.NorneNor.VisualItems
 
         protected IViewInfo ViewInfo { get; }
 
-        public bool IsResultUpToDate => DataSource.CalcResultState(ProjectId) == CalculationResultState.DataUpToDate;
+        public bool IsResultUpToDate => DataSource.CalcResultState(ProjectId) == CalculationResultState.UpToDate;
 
         public void RefreshIsResultUpToDate() => NotifyPropertyChanged(nameof(IsResultUpToDate));
 

@@ -44,7 +44,7 @@ namespace TalnoVo.Smart.NorneNor.VisualItems
             get
             {
                 // Single-loop rooms have no spacing to show.
-                if (_room.TypPG == TypPG.SingleLoop)
+                if (_room.TypPG == TypPG.OgrzewanePrzylaczami)
                 {
                     return string.Empty;
                 }
@@ -73,7 +73,7 @@ namespace TalnoVo.Smart.NorneNor.VisualItems
 
         public IManifoldVI Manifold { get; set; }
 
-        public string Icon => (_room.TypPG == TypPG.SingleLoop) ? "C" : "A";
+        public string Icon => (_room.TypPG == TypPG.OgrzewanePrzylaczami) ? "C" : "A";
 
         public bool IsSelected
         {

@@ -1,4 +1,5 @@
 using System;
+using TalnoVo.Controls;
 using System.Linq;
 using System.Reflection;
 using TalnoVo.Smart.Core.Data;

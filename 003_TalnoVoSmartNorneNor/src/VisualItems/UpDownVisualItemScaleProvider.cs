@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using TalnoVo.Controls.Utils;
-using TalnoVo.TorriVoCoreLib;
-using TalnoVo.Server.Contract.Data;
-using TalnoVo.Server.Contract.Data.ManagedDriver;
-using TalnoVo.NorneNor;
 using TalnoVo.Smart.Core.Data;
-using TalnoVo.NorneNor.Base;
 using Xamarin.Forms.Internals;
+
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor.VisualItems.UpDownVisualItemScaleProvider))]
 
 namespace TalnoVo.Smart.NorneNor.VisualItems {
     public class UpDownVisualItemScaleProvider : IVisualItemScaleProvider {

@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using TalnoVo.Controls.Utils;
 using TalnoVo.Smart.NorneNorBase;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
+using TalnoVo.Smart.NorneNor.Services;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Forms;

@@ -10,7 +10,6 @@ using TalnoVo.Controls.Utils;
 using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.Core.MainModule;
 using TalnoVo.Smart.NorneNor.GeneralPage;
-using TalnoVo.Smart.NorneNor.Localizers;
 using TalnoVo.Smart.NorneNor.StoreyDataPage;
 using TalnoVo.Smart.NorneNor.StoreyViewPage;
 using TalnoVo.Smart.NorneNorBase;
@@ -223,6 +222,44 @@ namespace TalnoVo.Smart.NorneNor.ProjectPage
                 OnDataPropertyChanged(nameof(TGroundExpression));
             }
         }
+
+        /// <summary>
+        /// Brings the shown list to the order and content of the new one. A shown row that equals
+        /// the new item stays (so its bindings remain) and takes the new item's data; the others
+        /// are inserted or removed.
+        /// </summary>
+        private static void SyncList<T>(IList<T> aNewItems, ObservableCollection<T> aShownItems) where T : ISyncable
+        {
+            for (var i = 0; i < aNewItems.Count; i++)
+            {
+                var shownIndex = -1;
+                for (var j = i; j < aShownItems.Count && shownIndex < 0; j++)
+                {
+                    if (aNewItems[i].IsEqualTo(aShownItems[j]))
+                    {
+                        shownIndex = j;
+                    }
+                }
+
+                if (shownIndex < 0)
+                {
+                    aShownItems.Insert(i, aNewItems[i]);
+                    continue;
+                }
+
+                if (shownIndex != i)
+                {
+                    aShownItems.Move(shownIndex, i);
+                }
+
+                aNewItems[i].CopyTo(aShownItems[i]);
+            }
+
+            while (aShownItems.Count > aNewItems.Count)
+            {
+                aShownItems.RemoveAt(aShownItems.Count - 1);
+            }
+        }
     }
 
     public class StoreyViewModel : BaseSmartViewModel, ISyncable
@@ -399,7 +436,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectPage
         bool ISyncable.IsEqualTo(ISyncable aOther) =>
             aOther is StoreyViewModel that &&
             that.Storey.Id == Storey.Id &&
-            that.RowHeight.EqualsWithEpsilonTo(RowHeight);
+            ((double)that.RowHeight).EqualsWithEpsilonTo(RowHeight);
 
         /// <summary>
         /// Copies this item's data into the existing view model kept in the list, raising its
