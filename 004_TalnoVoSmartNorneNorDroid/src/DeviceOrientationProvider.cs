@@ -6,6 +6,8 @@ using Android.Util;
 using Android.Views;
 using TalnoVo.Smart.NorneNorBase;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.DeviceOrientationProvider))]
+
 namespace TalnoVo.Smart.NorneNor_Droid
 {
     class DeviceOrientationProvider : IDeviceOrientation

@@ -8,6 +8,8 @@ using TalnoVo.Smart.NorneNorBase.DependencyServices;
 using AndroidFileProvider = AndroidX.Core.Content.FileProvider;
 using File = Java.IO.File;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.FileProvider))]
+
 namespace TalnoVo.Smart.NorneNor_Droid
 {
     public class FileProvider : IFileProvider

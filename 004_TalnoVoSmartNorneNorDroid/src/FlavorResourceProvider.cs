@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using TalnoVo.Smart.NorneNor.Flavoring;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.FlavorResourceProvider))]
+
 namespace TalnoVo.Smart.NorneNor_Droid
 {
     public class FlavorResourceProvider : AbstractFlavorResourceProvider

@@ -4,6 +4,8 @@ using TalnoVo.Smart.NorneNorBase.DependencyServices;
 using Xamarin.Forms;
 using Size = Xamarin.Forms.Size;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.GraphicsProvider))]
+
 namespace TalnoVo.Smart.NorneNor_Droid
 {
     public class GraphicsProvider : IGraphicsProvider

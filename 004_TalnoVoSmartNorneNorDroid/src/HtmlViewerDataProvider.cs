@@ -1,6 +1,8 @@
 using System.IO;
 using TalnoVo.Smart.NorneNorBase;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.HtmlViewerDataProvider))]
+
 namespace TalnoVo.Smart.NorneNor_Droid
 {
     public class HtmlViewerDataProvider: IHtmlViewerDataProvider

@@ -1,8 +1,9 @@
 using TalnoVo.Smart.NorneNorBase;
-using Android.Views.InputMethods;
 using Android.Content;
 using Android.Runtime;
 using Xamarin.Forms;
+
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.KeyboardHelper))]
 
 namespace TalnoVo.Smart.NorneNor_Droid
 {

@@ -2,6 +2,8 @@ using System.Globalization;
 using System.Threading;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.Localize))]
+
 namespace TalnoVo.Smart.NorneNor_Droid
 {
     public class Localize: ILocalize

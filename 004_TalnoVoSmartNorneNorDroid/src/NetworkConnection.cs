@@ -4,6 +4,8 @@ using Android.Net;
 using Android.OS;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.NetworkConnection))]
+
 
 namespace TalnoVo.Smart.NorneNor_Droid
 {

@@ -1,6 +1,8 @@
 using Android.OS;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
 
+[assembly: Xamarin.Forms.Dependency(typeof(TalnoVo.Smart.NorneNor_Droid.OSVersionInfo))]
+
 namespace TalnoVo.Smart.NorneNor_Droid
 {
     public class OSVersionInfo : IOSVersionInfo

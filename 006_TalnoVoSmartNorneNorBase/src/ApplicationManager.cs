@@ -19,7 +19,19 @@ namespace TalnoVo.Smart.NorneNorBase
         private SQLiteHandler _sqliteHandler;
         private ObjectIdProvider _objectIdProvider;
 
-        public IApplicationManagerServicesFactory ApplicationManagerServicesFactory { get; set; }
+        private IApplicationManagerServicesFactory _applicationManagerServicesFactory;
+
+        /// <summary>A new factory builds the services anew.</summary>
+        public IApplicationManagerServicesFactory ApplicationManagerServicesFactory
+        {
+            get => _applicationManagerServicesFactory;
+            set
+            {
+                _applicationManagerServicesFactory = value;
+                _sqliteHandler = null;
+                _objectIdProvider = null;
+            }
+        }
 
         /// <summary>The open project; 0 when none is open.</summary>
         public int ProjectID { get; set; }

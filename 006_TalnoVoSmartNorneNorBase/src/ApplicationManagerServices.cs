@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using TalnoVo.Smart.Core.Data;
 using Xamarin.Forms;
 
@@ -35,9 +34,7 @@ namespace TalnoVo.Smart.NorneNorBase
 
         public SQLiteHandler CreateSQLiteHandler()
         {
-            var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            Directory.CreateDirectory(folder);
-            return new SQLiteHandler(folder);
+            return new SQLiteHandler(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create));
         }
     }
 }

@@ -8,6 +8,8 @@ using TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView;
 
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ManifoldView), typeof(TalnoVo.Smart.NorneNor_Droid.VisualItems.ManifoldRenderer))]
+
 namespace TalnoVo.Smart.NorneNor_Droid.VisualItems
 {
     /// <summary>

@@ -9,6 +9,8 @@ using TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView;
 
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(RoomView), typeof(TalnoVo.Smart.NorneNor_Droid.VisualItems.RoomRenderer))]
+
 namespace TalnoVo.Smart.NorneNor_Droid.VisualItems
 {
     /// <summary>

@@ -7,6 +7,8 @@ using TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView;
 
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(UnderlayView), typeof(TalnoVo.Smart.NorneNor_Droid.VisualItems.UnderlayRenderer))]
+
 namespace TalnoVo.Smart.NorneNor_Droid.VisualItems
 {
     /// <summary>
