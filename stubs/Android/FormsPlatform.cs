@@ -30,6 +30,7 @@ namespace Xamarin.Forms
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity;
+            Looper.PrepareMainLooper();
             if (!IsInitialized)
             {
                 HeadlessPlatform.Install();
@@ -216,7 +217,6 @@ namespace Xamarin.Forms.Platform.Android
 
         internal static void Install()
         {
-            Looper.PrepareMainLooper();
             var assemblies = LoadAssembliesBesideProgram();
             Device.PlatformServices = new PlatformServices();
             Device.Info = new HeadlessDeviceInfo();

@@ -177,6 +177,9 @@ namespace Android.Graphics
 
         public int Height => Value.Height;
 
+        /// <summary>The ARGB colour of a pixel.</summary>
+        public int GetPixel(int x, int y) => (int)(uint)Value.GetPixel(x, y);
+
         /// <summary>A blank (transparent) bitmap to draw on.</summary>
         public static Bitmap CreateBitmap(int width, int height) => new Bitmap(new SKBitmap(width, height));
 
