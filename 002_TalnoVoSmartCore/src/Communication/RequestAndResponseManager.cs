@@ -119,10 +119,10 @@ namespace TalnoVo.Smart.Core.Communication
 					
 					#region 15.12.2017
 
-					AddChoiceListToDb(aSqlProjectsDatasource, aMobileAppStartupDataResult.ControlSystems, ChoiceListKind.ManifoldControlSystem, anActiveProjectId);
+					AddChoiceListToDb(aSqlProjectsDatasource, aMobileAppStartupDataResult.ControlSystems, ChoiceListKind.ControlSystem, anActiveProjectId);
 					foreach (var roomThermostat in aMobileAppStartupDataResult.RoomThermostats)
 					{
-						AddChoiceListToDb(aSqlProjectsDatasource, roomThermostat, ChoiceListKind.ManifoldRoomThermostat, anActiveProjectId);
+						AddChoiceListToDb(aSqlProjectsDatasource, roomThermostat, ChoiceListKind.RoomThermostat, anActiveProjectId);
 					}
 
 					if (aMobileAppStartupDataResult.ManifoldSet != null)//24.08.2017
