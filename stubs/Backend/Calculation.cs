@@ -27,6 +27,12 @@ namespace Backend
 
         public MobileAppCalculationResult Calculate(MobileAppCalculationRequest aRequest)
         {
+            var system = aRequest.GeneralSettings?.FloorSystem ?? 0;
+            if (_catalogue.Systems.Entries.All(e => e.Metka != system))
+            {
+                return new MobileAppCalculationResult { ResultInfo = new MobileAppCalcResultInfo { ExceptionMessage = $"The floor system {system} is not in the catalogue." } };
+            }
+
             var errors = new List<MobileAppError>();
             var results = new List<MobileAppRoomResult>();
             var parameters = new List<string>();

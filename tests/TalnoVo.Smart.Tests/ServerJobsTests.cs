@@ -1,0 +1,187 @@
+using System;
+using System.IO;
+using System.Linq;
+using TalnoVo.Smart.Core.Data;
+using TalnoVo.Smart.NorneNor.GeneralPage;
+using TalnoVo.Smart.NorneNor.ResultsPage;
+using TalnoVo.Smart.NorneNor.RoomPage;
+using TalnoVo.Smart.NorneNor.StartPage;
+using TalnoVo.Smart.NorneNorBase;
+using Xunit;
+
+namespace TalnoVo.Smart.Tests
+{
+    public class ServerJobsTests : IDisposable
+    {
+        private readonly AppSession _app = new AppSession();
+
+        public ServerJobsTests()
+        {
+            BackendServer.Start();
+        }
+
+        public void Dispose()
+        {
+            _app.Dispose();
+            BackendServer.Start();
+        }
+
+        private static UnitOfWorkForSmart Database(int aProjectId = 0) =>
+            new UnitOfWorkForSmart(ApplicationManagerSingleton.Current.SQLiteHandler, ApplicationManagerSingleton.Current.ObjectIdProvider, aProjectId);
+
+        private int ProjectId => ApplicationManagerSingleton.Current.ProjectID;
+
+        /// <summary>New project on the start page, named once its settings are there.</summary>
+        private string NewProject(string aName = "House")
+        {
+            var screen = _app.Phone.Execute("tap NewProjectCommand");
+            _app.Phone.PumpUntil(() => _app.Page is StartPageView || _app.Page.BindingContext is GeneralPageViewModel general && !general.IsDownloadingStartupData);
+            return screen + _app.Phone.Screen() + (_app.Page is GeneralPageView ? _app.Phone.Execute("type ProjectName " + aName) : "");
+        }
+
+        /// <summary>Two rooms and a manifold drawn on the first floor's plan, and a room on the attic with no manifold.</summary>
+        private (int Room, int Manifold, int RoomWithoutManifold) DrawPlan()
+        {
+            Environment.SetEnvironmentVariable("MEDIA_PICTURE_FILE", Path.Combine(BackendServer.Folder, "plan.png"));
+            try
+            {
+                foreach (var command in new[] { "open StoreyViewPageView_202", "tap TakePictureToolCommand", "answer Take a photo", "tap SelectToolCommandRoom",
+                             "gesture StoreyImageViewControl Tapped 100 200", "tap SelectToolCommandManifold", "gesture StoreyImageViewControl Tapped 200 320" })
+                {
+                    _app.Phone.Execute(command);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MEDIA_PICTURE_FILE", null);
+            }
+
+            var uow = Database(ProjectId);
+            var storeys = uow.GetAllStoreysForProjectOrdered(ProjectId);
+            var room = uow.GetAllRoomsForStorey(storeys[1].Id).Single();
+            room.Area.Value = 24;
+            var attic = storeys[2];
+            attic.IsHeated = true;
+            var roomWithoutManifold = Core.MainModule.DataManager.CreateRoom(uow, attic, uow.GetGeneralSettingsForProject(ProjectId), 1, 0, 0);
+            uow.Save();
+            return (room.Id, uow.GetAllManifoldsForStorey(storeys[1].Id).Single().Id, roomWithoutManifold.Id);
+        }
+
+        [Fact]
+        public void NewProjectDownloadsTheCatalogueAndOpensTheProjectMenu()
+        {
+            _app.StartRegistered();
+            NewProject();
+
+            var uow = Database(ProjectId);
+            Assert.Equal(new[] { "Bathroom", "Bedroom", "Kitchen", "Living room", "Other" }, uow.GetAllRoomTypesForProject(ProjectId).Select(t => t.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "10", "15", "20", "25" }, uow.GetAllPipeSpacingsForProjectAndSystem(ProjectId, 1).Select(s => s.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "PE-RT 16x2", "PE-Xa 17x2" }, uow.GetAllChoiceListEntrysForChoiceList(uow.GetChoiceListForProject(ProjectId, ChoiceListKind.Pipe, 1).Id).Select(e => e.DisplayText));
+            Assert.Equal(-20, uow.GetGeneralSettingsForProject(ProjectId).TExternal.Value);
+            Assert.NotNull(uow.GetTemplateProject());
+            var screen = _app.Phone.Execute("menu");
+            Assert.Contains("\"PROJECT\"", screen);
+            Assert.Contains("\"CALCULATION RESULTS\"", screen);
+            Assert.Contains("picker [ManifoldRoomThermostat] \"Wired thermostat\"", _app.Phone.Execute("menu"));
+        }
+
+        [Fact]
+        public void WithTheServerDownANewProjectTakesTheLastTemplateOrCannotBeMade()
+        {
+            _app.StartRegistered();
+            BackendServer.Stop();
+            NewProject();
+            Assert.Contains("Internet connection needed", _app.Phone.Screen());
+            _app.Phone.Execute("answer OK");
+            Assert.IsType<StartPageView>(_app.Page);
+
+            BackendServer.Start();
+            NewProject("First");
+            BackendServer.Stop();
+            _app.Phone.Execute("open StartPageView_1200");
+            var screen = NewProject("Second");
+
+            Assert.Contains("toast: Error connecting to the project calculation server\r\nDesign options and brand settings updated", screen);
+            var projectId = ProjectId;
+            _app.Phone.Execute("open StartPageView_1200");
+            Assert.Equal(5, Database(projectId).GetAllRoomTypesForProject(projectId).Count());
+        }
+
+        [Fact]
+        public void CalculationStoresEachRoomsResultListsErrorsAndKeepsBothFiles()
+        {
+            _app.StartRegistered();
+            NewProject();
+            var plan = DrawPlan();
+
+            _app.Phone.Execute("open ResultsPageView_300");
+            _app.Phone.Execute("tap CalculateCommand");
+            _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
+
+            var uow = Database(ProjectId);
+            var room = uow.GetRoomById(plan.Room);
+            Assert.Equal((plan.Manifold, "20", 2), (room.ManifoldId, room.OdstepUkladaniaPG, room.IloscPG));
+            Assert.Equal(plan.RoomWithoutManifold.ToString(), uow.GetAllErrorsForCalcResultInfo(uow.GetCalcResultInfoForProject(ProjectId).Id).Single().ItemIds);
+            var files = uow.GetAllResultsFileInfosForProject(ProjectId).OrderBy(f => f.ResultFileType).ToList();
+            Assert.Equal(new[] { "materials.pdf", "parameters.pdf" }, files.Select(f => f.ResultFileName));
+            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(files[1].ResultFileBytes, 0, 4));
+            Assert.Contains("DIALOG Alert \"Error occurred. Try again or contact Smart-Therm Support Team.\"", _app.Phone.Screen());
+
+            _app.Phone.Execute("answer OK");
+            Assert.Matches("opened content://.*/parameters.pdf \\(application/pdf\\)", _app.Phone.Execute("tap ShowPdfFileCommandParameters"));
+            _app.Phone.Execute("tap ShowDiagnosticsCommand");
+            _app.Phone.Execute("row ErrorEntries 0");
+            Assert.IsType<RoomPageView>(_app.Page);
+            Assert.Equal(Database(ProjectId).GetRoomById(plan.RoomWithoutManifold).Name, ((RoomPageViewModel)_app.Page.BindingContext).Name);
+        }
+
+        [Fact]
+        public void SendingTheProjectMailsItToItsRecipients()
+        {
+            _app.StartRegistered();
+            NewProject();
+            DrawPlan();
+            var outbox = Path.Combine(BackendServer.Folder, "outbox");
+            var before = Directory.CreateDirectory(outbox).GetFiles().Length;
+
+            _app.Phone.Execute("open ResultsPageView_300");
+            _app.Phone.Execute("tap SendProjectCommand");
+            var screen = _app.Phone.Execute("answer OK");
+            _app.Phone.PumpUntil(() => Directory.GetFiles(outbox).Length > before);
+            screen += _app.Phone.Execute("wait 0.5");
+
+            Assert.Contains("toast: Project delivered to the indicated adresses", screen);
+            var mail = Directory.GetFiles(outbox).OrderBy(File.GetLastWriteTimeUtc).Last();
+            Assert.Equal(before + 1, Directory.GetFiles(outbox).Length);
+            Assert.Contains("To: jan@example.com, partner@example.com", File.ReadAllText(mail));
+        }
+
+        [Fact]
+        public void AServerExceptionIsShownAndNothingIsStored()
+        {
+            _app.StartRegistered();
+            BackendServer.Stop();
+            var uow = Database();
+            var project = Core.MainModule.DataManager.CreateProject(uow, 164881, new[] { true }, new double?[] { 20 }, new[] { false });
+            uow.GetProjectDataForProject(project.Id).ProjectName = "Offline";
+            uow.Save();
+            BackendServer.Start();
+            _app.Phone.Execute("tap OpenProjectCommand");
+            _app.Phone.Execute("row Projects 0");
+            var projectUow = Database(project.Id);
+            var storey = projectUow.GetAllStoreysForProjectOrdered(project.Id).Single();
+            var roomType = projectUow.CreateObject<RoomType>();
+            roomType.ProjectId = project.Id;
+            roomType.Name = "Room";
+            projectUow.Save();
+            Core.MainModule.DataManager.CreateRoom(projectUow, storey, projectUow.GetGeneralSettingsForProject(project.Id), 1, 0, 0);
+
+            _app.Phone.Execute("open ResultsPageView_300");
+            _app.Phone.Execute("tap CalculateCommand");
+            _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
+
+            Assert.Contains("DIALOG Alert \"NorneNor\" The floor system 0 is not in the catalogue.", _app.Phone.Screen());
+            Assert.Empty(Database(project.Id).GetAllCalcResultInfosForProject(project.Id));
+        }
+    }
+}
