@@ -295,6 +295,12 @@ namespace Xamarin.Forms.Platform.Android
                 }
 
                 visual.IsPlatformEnabled = true;
+                // As a renderer does when its view gains or loses the focus.
+                visual.FocusChangeRequested += (s, e) =>
+                {
+                    ((IVisualElementController)visual).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, e.Focus);
+                    e.Result = true;
+                };
             }
 
             switch (anElement)

@@ -18,7 +18,7 @@ namespace AndroidHost
 {
     public class Phone
     {
-        public const string Help = "commands: screen | tap ID-or-text | type ID-or-text TEXT | pick ID-or-text OPTION | row LIST-ID N | menu | open MENU-ENTRY | back | answer BUTTON | wait SECONDS | gesture ID Tapped|LongPressed|Panning|Panned|Pinching|Pinched|Swiped [X Y [DX DY | SCALE]] | png FOLDER | quit";
+        public const string Help = "commands (ID#N names the N-th of several): screen | tap ID-or-text | type ID-or-text TEXT | pick ID-or-text OPTION | row LIST-ID N | menu | open MENU-ENTRY | back | answer BUTTON | wait SECONDS | gesture ID Tapped|LongPressed|Panning|Panned|Pinching|Pinched|Swiped [X Y [DX DY | SCALE]] | png FOLDER | quit";
 
         private readonly List<string> _events = new List<string>();
         private MainActivity _activity;
@@ -201,6 +201,9 @@ namespace AndroidHost
                 case Picker picker:
                     aText.AppendLine($"{anIndent}picker {id}\"{(picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "")}\" of: {string.Join(" | ", picker.Items)}");
                     break;
+                case WebView web when web.Source is UrlWebViewSource source:
+                    aText.AppendLine($"{anIndent}web {id}{source.Url}");
+                    break;
                 case ActivityIndicator busy when busy.IsRunning:
                     aText.AppendLine($"{anIndent}busy {id}");
                     break;
@@ -227,10 +230,17 @@ namespace AndroidHost
             }
         }
 
-        /// <summary>An element of the screen by AutomationId, else by its text.</summary>
+        /// <summary>An element of the screen by AutomationId, else by its text; "KEY#N" is the N-th (from 0) of several.</summary>
         public Element Find(string aKey)
         {
             var elements = Elements().ToList();
+            var hash = aKey.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(aKey.Substring(hash + 1), out var n))
+            {
+                return elements.Where(e => e.AutomationId == aKey.Substring(0, hash) || Text(e) == aKey.Substring(0, hash)).ElementAtOrDefault(n)
+                       ?? throw new ArgumentException($"nothing named \"{aKey}\" on the screen");
+            }
+
             return elements.FirstOrDefault(e => e.AutomationId == aKey)
                    ?? elements.FirstOrDefault(e => string.Equals(Text(e), aKey, StringComparison.OrdinalIgnoreCase))
                    ?? throw new ArgumentException($"nothing named \"{aKey}\" on the screen");
