@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using AndroidHost;
+using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.Core.MainModule;
+using TalnoVo.Smart.NorneNor.GeneralPage;
+using TalnoVo.Smart.NorneNor.StartPage;
 using TalnoVo.Smart.NorneNorBase;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -11,6 +14,7 @@ namespace TalnoVo.Smart.Tests
 {
     /// <summary>
     /// The app started as the host starts it, through MainActivity, on a data folder of its own.
+    /// Start it inside the test method: the app's main thread context must be the test's.
     /// </summary>
     public sealed class AppSession : IDisposable
     {
@@ -19,6 +23,12 @@ namespace TalnoVo.Smart.Tests
             Folder = Directory.CreateTempSubdirectory("talnovo-app").FullName;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Folder);
             HeadlessPlatform.Dialogs.Clear();
+            var defaults = new DebugSettings();
+            foreach (var setting in typeof(DebugSettings).GetProperties().Where(p => p.CanWrite))
+            {
+                setting.SetValue(ApplicationManagerSingleton.Current.DebugSettingsValue, setting.GetValue(defaults));
+            }
+
             // A new process would start with empty caches; the project ids of a new database repeat.
             foreach (var id in Enumerable.Range(100000, 1000))
             {
@@ -54,6 +64,38 @@ namespace TalnoVo.Smart.Tests
             Phone.Execute("type EmailViewModel jan@example.com");
             Phone.Execute("tap MessageCommand");
             return this;
+        }
+
+        public int ProjectId => ApplicationManagerSingleton.Current.ProjectID;
+
+        /// <summary>A unit of work on the app's database.</summary>
+        public UnitOfWorkForSmart Database(int aProjectId = 0) =>
+            new UnitOfWorkForSmart(ApplicationManagerSingleton.Current.SQLiteHandler, ApplicationManagerSingleton.Current.ObjectIdProvider, aProjectId);
+
+        /// <summary>New project on the start page, named once its settings are there; the screens shown meanwhile.</summary>
+        public string NewProject(string aName = "House")
+        {
+            var screen = Phone.Execute("tap NewProjectCommand");
+            Phone.PumpUntil(() => Page is StartPageView || Page.BindingContext is GeneralPageViewModel general && !general.IsDownloadingStartupData);
+            return screen + Phone.Screen() + (Page is GeneralPageView ? Phone.Execute("type ProjectName " + aName) : "");
+        }
+
+        /// <summary>A room and a manifold drawn on the first floor's plan, on a photo of the plan.</summary>
+        public void DrawRoomAndManifold()
+        {
+            Environment.SetEnvironmentVariable("MEDIA_PICTURE_FILE", Path.Combine(AppContext.BaseDirectory, "plan.png"));
+            try
+            {
+                foreach (var command in new[] { "open StoreyViewPageView_202", "tap TakePictureToolCommand", "answer Take a photo", "tap SelectToolCommandRoom",
+                             "gesture StoreyImageViewControl Tapped 100 200", "tap SelectToolCommandManifold", "gesture StoreyImageViewControl Tapped 200 320" })
+                {
+                    Phone.Execute(command);
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MEDIA_PICTURE_FILE", null);
+            }
         }
 
         public void Dispose()

@@ -26,36 +26,16 @@ namespace TalnoVo.Smart.Tests
             BackendServer.Start();
         }
 
-        private static UnitOfWorkForSmart Database(int aProjectId = 0) =>
-            new UnitOfWorkForSmart(ApplicationManagerSingleton.Current.SQLiteHandler, ApplicationManagerSingleton.Current.ObjectIdProvider, aProjectId);
+        private UnitOfWorkForSmart Database(int aProjectId = 0) => _app.Database(aProjectId);
 
-        private int ProjectId => ApplicationManagerSingleton.Current.ProjectID;
+        private int ProjectId => _app.ProjectId;
 
-        /// <summary>New project on the start page, named once its settings are there.</summary>
-        private string NewProject(string aName = "House")
-        {
-            var screen = _app.Phone.Execute("tap NewProjectCommand");
-            _app.Phone.PumpUntil(() => _app.Page is StartPageView || _app.Page.BindingContext is GeneralPageViewModel general && !general.IsDownloadingStartupData);
-            return screen + _app.Phone.Screen() + (_app.Page is GeneralPageView ? _app.Phone.Execute("type ProjectName " + aName) : "");
-        }
+        private string NewProject(string aName = "House") => _app.NewProject(aName);
 
-        /// <summary>Two rooms and a manifold drawn on the first floor's plan, and a room on the attic with no manifold.</summary>
+        /// <summary>The first floor's room and manifold, drawn on its plan, and a room on the attic with no manifold.</summary>
         private (int Room, int Manifold, int RoomWithoutManifold) DrawPlan()
         {
-            Environment.SetEnvironmentVariable("MEDIA_PICTURE_FILE", Path.Combine(BackendServer.Folder, "plan.png"));
-            try
-            {
-                foreach (var command in new[] { "open StoreyViewPageView_202", "tap TakePictureToolCommand", "answer Take a photo", "tap SelectToolCommandRoom",
-                             "gesture StoreyImageViewControl Tapped 100 200", "tap SelectToolCommandManifold", "gesture StoreyImageViewControl Tapped 200 320" })
-                {
-                    _app.Phone.Execute(command);
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("MEDIA_PICTURE_FILE", null);
-            }
-
+            _app.DrawRoomAndManifold();
             var uow = Database(ProjectId);
             var storeys = uow.GetAllStoreysForProjectOrdered(ProjectId);
             var room = uow.GetAllRoomsForStorey(storeys[1].Id).Single();
