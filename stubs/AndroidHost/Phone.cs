@@ -182,7 +182,13 @@ namespace AndroidHost
                 return;
             }
 
-            var automationId = anElement.AutomationId ?? (anElement is Entry ? anElement.Parent?.AutomationId : null);
+            // An entry inside a control takes the control's AutomationId.
+            var automationId = anElement.AutomationId;
+            for (var parent = anElement.Parent; automationId == null && anElement is Entry && parent != null && !(parent is Page); parent = parent.Parent)
+            {
+                automationId = parent.AutomationId;
+            }
+
             var id = string.IsNullOrEmpty(automationId) ? "" : $"[{automationId}] ";
             switch (anElement)
             {
