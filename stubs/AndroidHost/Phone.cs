@@ -18,7 +18,7 @@ namespace AndroidHost
 {
     public class Phone
     {
-        public const string Help = "commands (ID#N names the N-th of several): screen | tap ID-or-text | type ID-or-text TEXT | pick ID-or-text OPTION | row LIST-ID N | menu | open MENU-ENTRY | back | answer BUTTON | wait SECONDS | gesture ID Tapped|LongPressed|Panning|Panned|Pinching|Pinched|Swiped [X Y [DX DY | SCALE]] | png FOLDER | quit";
+        public const string Help = "commands (ID#N names the N-th of several; a type name such as Switch#2 works too): screen | tap ID-or-text | type ID-or-text TEXT | pick ID-or-text OPTION | row LIST-ID N | menu | open MENU-ENTRY | back | answer BUTTON | wait SECONDS | gesture ID Tapped|LongPressed|Panning|Panned|Pinching|Pinched|Swiped [X Y [DX DY | SCALE]] | png FOLDER | quit";
 
         private readonly List<string> _events = new List<string>();
         private MainActivity _activity;
@@ -243,7 +243,8 @@ namespace AndroidHost
             var hash = aKey.LastIndexOf('#');
             if (hash > 0 && int.TryParse(aKey.Substring(hash + 1), out var n))
             {
-                return elements.Where(e => e.AutomationId == aKey.Substring(0, hash) || Text(e) == aKey.Substring(0, hash)).ElementAtOrDefault(n)
+                var name = aKey.Substring(0, hash);
+                return elements.Where(e => e.AutomationId == name || Text(e) == name || e.GetType().Name == name).ElementAtOrDefault(n)
                        ?? throw new ArgumentException($"nothing named \"{aKey}\" on the screen");
             }
 

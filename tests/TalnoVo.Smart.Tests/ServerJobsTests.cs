@@ -66,6 +66,28 @@ namespace TalnoVo.Smart.Tests
         }
 
         [Fact]
+        public void GeneralPageFiltersItsListsEditsTheSpacingsAndRestoresDefaults()
+        {
+            _app.StartRegistered();
+            NewProject();
+            Assert.Contains("picker [SelectedPipeType] \"PE-RT 14x2\" of: PE-RT 14x2\n", _app.Phone.Execute("pick SelectedSystemType Dry system"));
+            _app.Phone.Execute("pick SelectedSystemType Wet system");
+
+            foreach (var command in new[] { "tap 15; 20", "tap Switch#3", "tap OK", "type HeatLossCoefExpression 70" })
+            {
+                _app.Phone.Execute(command);
+            }
+
+            var general = (GeneralPageViewModel)_app.Page.BindingContext;
+            Assert.Equal(("15; 20; 25", 70.0), (general.AvailableSpacingValues, general.HeatLossCoefExpression.Value));
+
+            _app.Phone.Execute("tap RefreshStartupDataCommand");
+            _app.Phone.Execute("answer OK");
+            _app.Phone.PumpUntil(() => !general.IsDownloadingStartupData);
+            Assert.Equal(("10; 15; 20", 50.0), (general.AvailableSpacingValues, general.HeatLossCoefExpression.Value));
+        }
+
+        [Fact]
         public void WithTheServerDownANewProjectTakesTheLastTemplateOrCannotBeMade()
         {
             _app.StartRegistered();
