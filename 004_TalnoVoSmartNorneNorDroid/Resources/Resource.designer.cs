@@ -14,6 +14,8 @@ namespace TalnoVo.Smart.NorneNor_Droid
             public const int icon = 0x7f030000;
             public const int logo = 0x7f030001;
             public const int StartPageImage = 0x7f030002;
+            public const int auto = 0x7f030003;
+            public const int pencil = 0x7f030004;
         }
 
         public partial class Layout

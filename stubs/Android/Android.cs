@@ -165,11 +165,9 @@ namespace Android.Views
 
     public class Window
     {
-        public Drawable BackgroundDrawable { get; private set; }
-
+        /// <summary>There is no window to paint here.</summary>
         public void SetBackgroundDrawable(Drawable drawable)
         {
-            BackgroundDrawable = drawable;
         }
     }
 
@@ -189,17 +187,14 @@ namespace Android.Views
 
         public float GetY() => 0;
 
-        public bool IsInvalidated { get; private set; }
-
+        /// <summary>Nothing is on a screen here: the view is drawn anew whenever it is drawn.</summary>
         public void Invalidate()
         {
-            IsInvalidated = true;
         }
 
         public virtual void Draw(Android.Graphics.Canvas canvas)
         {
             OnDraw(canvas);
-            IsInvalidated = false;
         }
 
         protected virtual void OnDraw(Android.Graphics.Canvas canvas)
@@ -444,8 +439,6 @@ namespace Android.App
     {
         public Android.Views.Window Window { get; } = new Android.Views.Window();
 
-        public bool IsDestroyed { get; private set; }
-
         protected virtual void OnCreate(Android.OS.Bundle savedInstanceState)
         {
             Application.Context = this;
@@ -461,7 +454,6 @@ namespace Android.App
 
         protected virtual void OnDestroy()
         {
-            IsDestroyed = true;
         }
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults)

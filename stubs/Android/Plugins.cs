@@ -26,11 +26,9 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        public static Activity CurrentActivity { get; private set; }
-
+        /// <summary>The device API needs nothing of the activity here.</summary>
         public static void Init(Activity activity, Bundle bundle)
         {
-            CurrentActivity = activity;
         }
 
         /// <summary>Permission requests are granted at once on this device; nothing waits for a result.</summary>
