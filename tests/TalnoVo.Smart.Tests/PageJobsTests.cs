@@ -144,7 +144,12 @@ namespace TalnoVo.Smart.Tests
         public void DebugSettingsOpenAfterFiveTapsAndAreKept()
         {
             _app.StartRegistered();
-            Do("tap OpenDebugFormCommand", "tap OpenDebugFormCommand", "tap OpenDebugFormCommand", "tap OpenDebugFormCommand", "tap OpenDebugFormCommand", "wait 3");
+            foreach (var tap in Enumerable.Range(0, 5))
+            {
+                _app.Phone.Tap(_app.Phone.Find("OpenDebugFormCommand"));
+            }
+
+            Do("wait 3.5");
             Assert.IsType<DebugSettingsPageView>(_app.Page);
 
             Do("pick SelectedServerIndex Local", "tap ShowOriginalExceptionIsOn", "tap AcceptValuesAndCloseWindowCommand");

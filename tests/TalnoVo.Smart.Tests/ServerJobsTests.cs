@@ -150,7 +150,8 @@ namespace TalnoVo.Smart.Tests
             _app.Phone.Execute("tap SendProjectCommand");
             var screen = _app.Phone.Execute("answer OK");
             _app.Phone.PumpUntil(() => Directory.GetFiles(outbox).Length > before);
-            screen += _app.Phone.Execute("wait 0.5");
+            _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
+            screen += _app.Phone.Screen();
 
             Assert.Contains("toast: Project delivered to the indicated adresses", screen);
             var mail = Directory.GetFiles(outbox).OrderBy(File.GetLastWriteTimeUtc).Last();
