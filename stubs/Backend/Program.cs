@@ -28,14 +28,14 @@ namespace Backend
             {
                 var path = context.Request.Path.Value ?? string.Empty;
                 var body = await new StreamReader(context.Request.Body).ReadToEndAsync();
+                var catalogue = JsonConvert.DeserializeObject<MobileAppStartupDataResult>(File.ReadAllText(Path.Combine(folder, "catalogue.json")));
                 object answer;
                 if (path.EndsWith("/api/getstartupdata", StringComparison.OrdinalIgnoreCase))
                 {
-                    answer = JsonConvert.DeserializeObject<MobileAppStartupDataResult>(File.ReadAllText(Path.Combine(folder, "catalogue.json")));
+                    answer = catalogue;
                 }
                 else if (path.EndsWith("/api/getcalculationresult", StringComparison.OrdinalIgnoreCase))
                 {
-                    var catalogue = JsonConvert.DeserializeObject<MobileAppStartupDataResult>(File.ReadAllText(Path.Combine(folder, "catalogue.json")));
                     answer = new Calculation(catalogue, Path.Combine(folder, "outbox")).Calculate(JsonConvert.DeserializeObject<MobileAppCalculationRequest>(body));
                 }
                 else

@@ -26,23 +26,17 @@ namespace TalnoVo.Smart.Tests
             BackendServer.Start();
         }
 
-        private UnitOfWorkForSmart Database(int aProjectId = 0) => _app.Database(aProjectId);
-
-        private int ProjectId => _app.ProjectId;
-
-        private string NewProject(string aName = "House") => _app.NewProject(aName);
-
         /// <summary>The first floor's room and manifold, drawn on its plan, and a room on the attic with no manifold.</summary>
         private (int Room, int Manifold, int RoomWithoutManifold) DrawPlan()
         {
             _app.DrawRoomAndManifold();
-            var uow = Database(ProjectId);
-            var storeys = uow.GetAllStoreysForProjectOrdered(ProjectId);
+            var uow = _app.Database(_app.ProjectId);
+            var storeys = uow.GetAllStoreysForProjectOrdered(_app.ProjectId);
             var room = uow.GetAllRoomsForStorey(storeys[1].Id).Single();
             room.Area.Value = 24;
             var attic = storeys[2];
             attic.IsHeated = true;
-            var roomWithoutManifold = Core.MainModule.DataManager.CreateRoom(uow, attic, uow.GetGeneralSettingsForProject(ProjectId), 1, 0, 0);
+            var roomWithoutManifold = Core.MainModule.DataManager.CreateRoom(uow, attic, uow.GetGeneralSettingsForProject(_app.ProjectId), 1, 0, 0);
             uow.Save();
             return (room.Id, uow.GetAllManifoldsForStorey(storeys[1].Id).Single().Id, roomWithoutManifold.Id);
         }
@@ -51,13 +45,13 @@ namespace TalnoVo.Smart.Tests
         public void NewProjectDownloadsTheCatalogueAndOpensTheProjectMenu()
         {
             _app.StartRegistered();
-            NewProject();
+            _app.NewProject();
 
-            var uow = Database(ProjectId);
-            Assert.Equal(new[] { "Bathroom", "Bedroom", "Kitchen", "Living room", "Other" }, uow.GetAllRoomTypesForProject(ProjectId).Select(t => t.Name).OrderBy(n => n));
-            Assert.Equal(new[] { "10", "15", "20", "25" }, uow.GetAllPipeSpacingsForProjectAndSystem(ProjectId, 1).Select(s => s.Name).OrderBy(n => n));
-            Assert.Equal(new[] { "PE-RT 16x2", "PE-Xa 17x2" }, uow.GetAllChoiceListEntrysForChoiceList(uow.GetChoiceListForProject(ProjectId, ChoiceListKind.Pipe, 1).Id).Select(e => e.DisplayText));
-            Assert.Equal(-20, uow.GetGeneralSettingsForProject(ProjectId).TExternal.Value);
+            var uow = _app.Database(_app.ProjectId);
+            Assert.Equal(new[] { "Bathroom", "Bedroom", "Kitchen", "Living room", "Other" }, uow.GetAllRoomTypesForProject(_app.ProjectId).Select(t => t.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "10", "15", "20", "25" }, uow.GetAllPipeSpacingsForProjectAndSystem(_app.ProjectId, 1).Select(s => s.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "PE-RT 16x2", "PE-Xa 17x2" }, uow.GetAllChoiceListEntrysForChoiceList(uow.GetChoiceListForProject(_app.ProjectId, ChoiceListKind.Pipe, 1).Id).Select(e => e.DisplayText));
+            Assert.Equal(-20, uow.GetGeneralSettingsForProject(_app.ProjectId).TExternal.Value);
             Assert.NotNull(uow.GetTemplateProject());
             var screen = _app.Phone.Execute("menu");
             Assert.Contains("\"PROJECT\"", screen);
@@ -69,7 +63,7 @@ namespace TalnoVo.Smart.Tests
         public void GeneralPageFiltersItsListsEditsTheSpacingsAndRestoresDefaults()
         {
             _app.StartRegistered();
-            NewProject();
+            _app.NewProject();
             Assert.Contains("picker [SelectedPipeType] \"PE-RT 14x2\" of: PE-RT 14x2\n", _app.Phone.Execute("pick SelectedSystemType Dry system"));
             _app.Phone.Execute("pick SelectedSystemType Wet system");
 
@@ -92,39 +86,39 @@ namespace TalnoVo.Smart.Tests
         {
             _app.StartRegistered();
             BackendServer.Stop();
-            NewProject();
+            _app.NewProject();
             Assert.Contains("Internet connection needed", _app.Phone.Screen());
             _app.Phone.Execute("answer OK");
             Assert.IsType<StartPageView>(_app.Page);
 
             BackendServer.Start();
-            NewProject("First");
+            _app.NewProject("First");
             BackendServer.Stop();
             _app.Phone.Execute("open StartPageView_1200");
-            var screen = NewProject("Second");
+            var screen = _app.NewProject("Second");
 
             Assert.Contains("toast: Error connecting to the project calculation server\r\nDesign options and brand settings updated", screen);
-            var projectId = ProjectId;
+            var projectId = _app.ProjectId;
             _app.Phone.Execute("open StartPageView_1200");
-            Assert.Equal(5, Database(projectId).GetAllRoomTypesForProject(projectId).Count());
+            Assert.Equal(5, _app.Database(projectId).GetAllRoomTypesForProject(projectId).Count());
         }
 
         [Fact]
         public void CalculationStoresEachRoomsResultListsErrorsAndKeepsBothFiles()
         {
             _app.StartRegistered();
-            NewProject();
+            _app.NewProject();
             var plan = DrawPlan();
 
             _app.Phone.Execute("open ResultsPageView_300");
             _app.Phone.Execute("tap CalculateCommand");
             _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
 
-            var uow = Database(ProjectId);
+            var uow = _app.Database(_app.ProjectId);
             var room = uow.GetRoomById(plan.Room);
             Assert.Equal((plan.Manifold, "20", 2), (room.ManifoldId, room.OdstepUkladaniaPG, room.IloscPG));
-            Assert.Equal(plan.RoomWithoutManifold.ToString(), uow.GetAllErrorsForCalcResultInfo(uow.GetCalcResultInfoForProject(ProjectId).Id).Single().ItemIds);
-            var files = uow.GetAllResultsFileInfosForProject(ProjectId).OrderBy(f => f.ResultFileType).ToList();
+            Assert.Equal(plan.RoomWithoutManifold.ToString(), uow.GetAllErrorsForCalcResultInfo(uow.GetCalcResultInfoForProject(_app.ProjectId).Id).Single().ItemIds);
+            var files = uow.GetAllResultsFileInfosForProject(_app.ProjectId).OrderBy(f => f.ResultFileType).ToList();
             Assert.Equal(new[] { "materials.pdf", "parameters.pdf" }, files.Select(f => f.ResultFileName));
             Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(files[1].ResultFileBytes, 0, 4));
             Assert.Contains("DIALOG Alert \"Error occurred. Try again or contact Smart-Therm Support Team.\"", _app.Phone.Screen());
@@ -134,14 +128,14 @@ namespace TalnoVo.Smart.Tests
             _app.Phone.Execute("tap ShowDiagnosticsCommand");
             _app.Phone.Execute("row ErrorEntries 0");
             Assert.IsType<RoomPageView>(_app.Page);
-            Assert.Equal(Database(ProjectId).GetRoomById(plan.RoomWithoutManifold).Name, ((RoomPageViewModel)_app.Page.BindingContext).Name);
+            Assert.Equal(_app.Database(_app.ProjectId).GetRoomById(plan.RoomWithoutManifold).Name, ((RoomPageViewModel)_app.Page.BindingContext).Name);
         }
 
         [Fact]
         public void SendingTheProjectMailsItToItsRecipients()
         {
             _app.StartRegistered();
-            NewProject();
+            _app.NewProject();
             DrawPlan();
             var outbox = Path.Combine(BackendServer.Folder, "outbox");
             var before = Directory.CreateDirectory(outbox).GetFiles().Length;
@@ -164,14 +158,14 @@ namespace TalnoVo.Smart.Tests
         {
             _app.StartRegistered();
             BackendServer.Stop();
-            var uow = Database();
+            var uow = _app.Database();
             var project = Core.MainModule.DataManager.CreateProject(uow, 164881, new[] { true }, new double?[] { 20 }, new[] { false });
             uow.GetProjectDataForProject(project.Id).ProjectName = "Offline";
             uow.Save();
             BackendServer.Start();
             _app.Phone.Execute("tap OpenProjectCommand");
             _app.Phone.Execute("row Projects 0");
-            var projectUow = Database(project.Id);
+            var projectUow = _app.Database(project.Id);
             var storey = projectUow.GetAllStoreysForProjectOrdered(project.Id).Single();
             var roomType = projectUow.CreateObject<RoomType>();
             roomType.ProjectId = project.Id;
@@ -184,7 +178,7 @@ namespace TalnoVo.Smart.Tests
             _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
 
             Assert.Contains("DIALOG Alert \"NorneNor\" The floor system 0 is not in the catalogue.", _app.Phone.Screen());
-            Assert.Empty(Database(project.Id).GetAllCalcResultInfosForProject(project.Id));
+            Assert.Empty(_app.Database(project.Id).GetAllCalcResultInfosForProject(project.Id));
         }
     }
 }
