@@ -32,7 +32,7 @@ namespace TalnoVo.Smart.NorneNor_Droid
 
             // Uses only the language code, so "de_CH" yields the neutral "de" culture for all new
             // threads.
-            var ci = CultureInfo.GetCultureInfo(Java.Util.Locale.Default.Language);
+            var ci = CultureInfo.GetCultureInfo(Locale.Default.Language);
             if (ci != null)
             {
                 CultureInfo.DefaultThreadCurrentCulture = ci;

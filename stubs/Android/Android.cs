@@ -242,7 +242,6 @@ namespace Android.Content.PM
 
     public enum Permission
     {
-        Denied = -1,
         Granted = 0
     }
 }
@@ -334,10 +333,7 @@ namespace Android.Content
 
         public Intent(string action)
         {
-            Action = action;
         }
-
-        public string Action { get; private set; }
 
         public Android.Net.Uri Data { get; private set; }
 
@@ -359,7 +355,6 @@ namespace Android.Content
 
         public Intent SetAction(string action)
         {
-            Action = action;
             return this;
         }
 

@@ -12,20 +12,20 @@ namespace Microsoft.WindowsAzure.MobileServices
 {
     public class MobileServiceClient
     {
+        private readonly Uri _mobileAppUri;
+
         public MobileServiceClient(string mobileAppUri, params HttpMessageHandler[] handlers)
         {
-            MobileAppUri = new Uri(mobileAppUri.TrimEnd('/') + "/");
+            _mobileAppUri = new Uri(mobileAppUri.TrimEnd('/') + "/");
             HttpClient = new MobileServiceHttpClient(Chain(handlers));
         }
-
-        public Uri MobileAppUri { get; }
 
         internal MobileServiceHttpClient HttpClient { get; }
 
         public async Task<U> InvokeApiAsync<T, U>(string apiName, T body, CancellationToken cancellationToken = default)
         {
             var content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
-            using (var response = await HttpClient.Client.PostAsync(new Uri(MobileAppUri, "api/" + apiName), content, cancellationToken).ConfigureAwait(false))
+            using (var response = await HttpClient.Client.PostAsync(new Uri(_mobileAppUri, "api/" + apiName), content, cancellationToken).ConfigureAwait(false))
             {
                 var text = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 if (!response.IsSuccessStatusCode)
@@ -62,7 +62,6 @@ namespace Microsoft.WindowsAzure.MobileServices
         public MobileServiceHttpClient(HttpMessageHandler handler)
         {
             httpClient = new HttpClient(handler);
-            httpClient.DefaultRequestHeaders.Add("ZUMO-API-VERSION", "2.0.0");
         }
 
         public HttpClient Client => httpClient;

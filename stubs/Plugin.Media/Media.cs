@@ -10,8 +10,7 @@ namespace Plugin.Media.Abstractions
 {
     public enum CameraDevice
     {
-        Rear,
-        Front
+        Rear
     }
 
     public class PickMediaOptions

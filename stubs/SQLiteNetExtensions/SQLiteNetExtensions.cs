@@ -27,10 +27,7 @@ namespace SQLiteNetExtensions.Attributes
     {
         public ForeignKeyAttribute(Type foreignType)
         {
-            ForeignType = foreignType;
         }
-
-        public Type ForeignType { get; }
     }
 
     /// <summary>A child object whose id is kept in the owner's property named ForeignKey.</summary>

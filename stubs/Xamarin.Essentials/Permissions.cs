@@ -7,10 +7,7 @@ namespace Xamarin.Essentials
     public enum PermissionStatus
     {
         Unknown,
-        Denied,
-        Disabled,
-        Granted,
-        Restricted
+        Granted
     }
 
     public static class Permissions

@@ -1,17 +1,22 @@
 using System;
 using TalnoVo.Smart.NorneNorBase;
+using Plugin.Media;
+using Plugin.Media.Abstractions;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using TalnoVo.Smart.NorneNor.CustomControls;
+using Xamarin.Essentials;
 
 namespace TalnoVo.Smart.NorneNor.GeneralPage
 {
 	public partial class GeneralPageView : CustomPageView, IDisposable
 	{
-		public GeneralPageView(INavigationData aNavigationData) : base(aNavigationData)
+		public GeneralPageView(INavigationData aNavigationData) : base()
 		{
 			InitializeComponent();
 
 
-            CreateAndBindPageViewModel(0, aNavigationData?.AdditionalData);
+            CreateAndBindPageViewModel(0, null);
 
             // The resize handler is attached only when this page type was also the previously
             // opened one, so returning here keeps the spacing selection in view.
@@ -24,7 +29,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
             ScrollToBottom();
         }
 
-        public override void Dispose()
+        public new void Dispose()
         {
             base.Dispose();
             // Detach the handler so later size changes no longer scroll this page.

@@ -18,6 +18,7 @@ using TalnoVo.Smart.Lang.Resources;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Application = Xamarin.Forms.Application;
+using MainModule = TalnoVo.Smart.Core.MainModule;
 
 #nullable enable
 
@@ -261,7 +262,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
         {
             // These arrays are passed unchanged to project creation; each new project and each
             // template gets the same initial values.
-            return Core.MainModule.DataManager.CreateProject(DataSource, DataSource.GetStaticProjectData().PacketCode,
+            return MainModule.DataManager.CreateProject(DataSource, DataSource.GetStaticProjectData().PacketCode,
                 new[] { false, true, false },
                 new double?[] { 10, null, 10 },
                 new[] { true, false, false });
@@ -544,25 +545,25 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
             var pipeSpacings = DataSource.GetAllPipeSpacingsForProjectAndSystem(_activeProject.Id, SelectedSystemType?.Metka ?? 0);
             if (aResetToAuto)
             {
-                Core.MainModule.PipeSpacingHelper.SetIsSelectedDefault(pipeSpacings);
+                MainModule.PipeSpacingHelper.SetIsSelectedDefault(pipeSpacings);
             }
             else
             {
-                Core.MainModule.PipeSpacingHelper.SetIsSelected(pipeSpacings, GeneralSettings?.PipeSpacing ?? 0);
+                MainModule.PipeSpacingHelper.SetIsSelected(pipeSpacings, GeneralSettings?.PipeSpacing ?? 0);
             }
 
             // In auto mode the stored spacing becomes the sum of the selected items, so it always
             // matches the default selection.
             if (GeneralSettings != null && aResetToAuto)
             { 
-                var sum = Core.MainModule.PipeSpacingHelper.GetSelectedItemSum(pipeSpacings);
+                var sum = MainModule.PipeSpacingHelper.GetSelectedItemSum(pipeSpacings);
                 GeneralSettings.PipeSpacing = sum;
             }
 
             OnPropertyChanged(nameof(AvailableSpacingModel));
             // Selected spacing names are joined with "; ", for example two items named 15 and 20
             // give "15; 20".
-            AvailableSpacingValues = String.Join("; ", Core.MainModule.PipeSpacingHelper.GetSelectedNames(pipeSpacings));
+            AvailableSpacingValues = String.Join("; ", MainModule.PipeSpacingHelper.GetSelectedNames(pipeSpacings));
             AvailableSpacingUnit = GeneralSettings != null ? GeneralSettings.PipeSpacingUnit : string.Empty;
         }
 

@@ -71,9 +71,8 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
         }
         #endregion
 
-        public override void Dispose()
+        public void Dispose()
         {
-            base.Dispose();
             // Detaches the handler so the page stops reacting to size changes once disposed.
             SizeChanged -= GeneralPageView_SizeChanged;
         }

@@ -17,6 +17,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using MainModule = TalnoVo.Smart.Core.MainModule;
 
 namespace TalnoVo.Smart.NorneNor.RoomPage
 {
@@ -92,7 +93,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
 
         public ReadOnlyObservableCollection<RoomType> RoomTypes =>
             _roomTypes ??
-            (_roomTypes = new ReadOnlyObservableCollection<RoomType>(new ObservableCollection<RoomType>(Core.MainModule.DataManager.GetBufferedRoomTypesForProject(DataSource, ApplicationManager.ProjectID))));
+            (_roomTypes = new ReadOnlyObservableCollection<RoomType>(new ObservableCollection<RoomType>(MainModule.DataManager.GetBufferedRoomTypesForProject(DataSource, ApplicationManager.ProjectID))));
         private ReadOnlyObservableCollection<RoomType> _roomTypes;
 
         /// <summary>

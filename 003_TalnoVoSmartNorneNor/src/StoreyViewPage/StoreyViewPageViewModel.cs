@@ -9,6 +9,7 @@ using System;
 using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
+using MainModule = TalnoVo.Smart.Core.MainModule;
 
 namespace TalnoVo.Smart.NorneNor.StoreyViewPage
 {
@@ -98,7 +99,7 @@ namespace TalnoVo.Smart.NorneNor.StoreyViewPage
 		{
 			get
 			{
-				var storeyName = Core.MainModule.StoreyManager.GetStoreyName(Storey, "[" + Lang.Resources.TextResources.rsNoName + "]");
+				var storeyName = MainModule.StoreyManager.GetStoreyName(Storey, "[" + Lang.Resources.TextResources.rsNoName + "]");
 				var title = Lang.Resources.TextResources.strSekcjeRzutLong + ": " + storeyName;
 				return title;
 			}

@@ -1,7 +1,7 @@
 using System;
-using TalnoVo.Controls;
 using System.Linq;
 using System.Reflection;
+using TalnoVo.Controls;
 using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.Core.MainModule;
 using TalnoVo.Smart.NorneNorBase;

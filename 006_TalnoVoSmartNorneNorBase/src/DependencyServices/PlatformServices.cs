@@ -56,9 +56,9 @@ namespace TalnoVo.Smart.NorneNorBase.DependencyServices
     /// <summary>A platform locale such as "en_GB" or "de-CH", split into language and region.</summary>
     public class PlatformCulture
     {
-        public PlatformCulture(string platformCultureString)
+        public PlatformCulture(string aPlatformCultureString)
         {
-            var parts = platformCultureString.Replace("_", "-").Split('-');
+            var parts = aPlatformCultureString.Replace("_", "-").Split('-');
             LanguageCode = parts[0];
         }
 

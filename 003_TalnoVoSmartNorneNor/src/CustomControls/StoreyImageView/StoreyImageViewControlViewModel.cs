@@ -1,11 +1,11 @@
 using System;
-using TalnoVo.Smart.NorneNor.Services;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using TalnoVo.Smart.NorneNor.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using TalnoVo.Controls;
@@ -18,6 +18,7 @@ using TalnoVo.Smart.NorneNorBase.DependencyServices;
 using TalnoVo.Smart.Lang;
 using MR.Gestures;
 using Plugin.Media.Abstractions;
+using MainModule = TalnoVo.Smart.Core.MainModule;
 
 namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 {
@@ -479,7 +480,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             // The id is taken as LastRoomId + 1. The counter is bumped only after CreateRoom
             // returns a room, so a failed creation does not consume an id.
             var id = _storey.LastRoomId + 1;
-            var newRoom = Core.MainModule.DataManager.CreateRoom(DataSource, _storey, GeneralSettings, id, aWorldPoint.X,
+            var newRoom = MainModule.DataManager.CreateRoom(DataSource, _storey, GeneralSettings, id, aWorldPoint.X,
                 aWorldPoint.Y);
             if (newRoom == null)
                 return;
@@ -506,7 +507,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             // The manifold id is derived from the number of manifold items currently shown. After
             // a deletion it can match an id already in use.
             var id = VisualItems.OfType<ManifoldVI>().Count() + 1;
-            var newManifold = Core.MainModule.DataManager.CreateManifold(DataSource, _storey, id, aWorldPoint.X,
+            var newManifold = MainModule.DataManager.CreateManifold(DataSource, _storey, id, aWorldPoint.X,
                 aWorldPoint.Y);
 
             var visualItem = new ManifoldVI(DataSource, ApplicationManager.ProjectID, newManifold, aWorldPoint, viewInfo, VisualItemScaleProvider);
