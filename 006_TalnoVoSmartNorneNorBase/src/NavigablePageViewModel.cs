@@ -8,6 +8,7 @@ using TalnoVo.Smart.Core;
 using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.Lang.Resources;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
+using Xamarin.Forms;
 
 namespace TalnoVo.Smart.NorneNorBase
 {
@@ -138,6 +139,12 @@ namespace TalnoVo.Smart.NorneNorBase
                 }
 
                 var result = await MobileServiceReference.MobileService.InvokeApiAsync<TRequest, TResult>(anApiName, aRequest).ConfigureAwait(false);
+                if (result?.ResultInfo != null)
+                {
+                    // The menu's footer shows the release of the server that answered last.
+                    Device.BeginInvokeOnMainThread(() => ApplicationManager.DebugSettingsValue.ServerPublicationRelease = result.ResultInfo.PublicationRelease);
+                }
+
                 return result == null ? Failed<TResult>(TextResources.strKERES_INTERNAL_ERROR) : result;
             }
             catch (Exception e)

@@ -276,6 +276,18 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
+        /// <summary>As Android's list does: each row's view is set up and laid out across the list, at the row's height.</summary>
+        public static void LayoutRows(ListView aList)
+        {
+            var rows = ((ITemplatedItemsView<Cell>)aList).TemplatedItems;
+            foreach (var row in Enumerable.Range(0, rows.Count).Select(i => rows[i]).OfType<ViewCell>())
+            {
+                EnableTree(row.View);
+                var height = row.Height > 0 ? row.Height : aList.RowHeight > 0 ? aList.RowHeight : row.View.Measure(aList.Width, double.PositiveInfinity).Request.Height;
+                row.View.Layout(new Rectangle(0, 0, aList.Width, height));
+            }
+        }
+
         private static void EnableTree(Element anElement)
         {
             Enable(anElement);

@@ -233,6 +233,17 @@ namespace Android.Graphics
         }
     }
 
+    public class Path : Java.Lang.Object
+    {
+        internal SKPath Value { get; } = new SKPath();
+
+        public void MoveTo(float x, float y) => Value.MoveTo(x, y);
+
+        public void LineTo(float x, float y) => Value.LineTo(x, y);
+
+        public void Close() => Value.Close();
+    }
+
     public class Canvas : Java.Lang.Object
     {
         private readonly SKCanvas _canvas;
@@ -249,6 +260,8 @@ namespace Android.Graphics
         public void DrawLine(float startX, float startY, float stopX, float stopY, Paint paint) => _canvas.DrawLine(startX, startY, stopX, stopY, paint.Value);
 
         public void DrawText(string text, float x, float y, Paint paint) => _canvas.DrawText(text ?? string.Empty, x, y, paint.Font, paint.Value);
+
+        public void DrawPath(Path path, Paint paint) => _canvas.DrawPath(path.Value, paint.Value);
 
         public void DrawBitmap(Bitmap bitmap, Rect src, RectF dst, Paint paint)
         {

@@ -129,6 +129,11 @@ namespace AndroidHost
         {
             var page = CurrentPage;
             page.Layout(new Rectangle(Point.Zero, HeadlessPlatform.ScreenSize));
+
+            foreach (var list in Elements(page).OfType<ListView>().ToList())
+            {
+                HeadlessPlatform.LayoutRows(list);
+            }
         }
 
         private static IEnumerable<Element> Children(Element anElement)
@@ -196,7 +201,7 @@ namespace AndroidHost
                     aText.AppendLine($"{anIndent}label {id}\"{label.Text}\"");
                     break;
                 case Entry entry:
-                    aText.AppendLine($"{anIndent}entry {id}\"{entry.Text}\" ({entry.Placeholder})");
+                    aText.AppendLine($"{anIndent}entry {id}\"{entry.Text}\" ({entry.Placeholder}){(entry.IsEnabled ? "" : " disabled")}");
                     break;
                 case Button button:
                     aText.AppendLine($"{anIndent}button {id}\"{button.Text}\"{(button.IsEnabled ? "" : " disabled")}");
@@ -309,6 +314,11 @@ namespace AndroidHost
         public void Type(Element anElement, string aText)
         {
             var entry = anElement as Entry ?? Elements(anElement).OfType<Entry>().First();
+            if (!entry.IsEnabled)
+            {
+                throw new ArgumentException("the entry is disabled");
+            }
+
             entry.Focus();
             ((IEntryController)entry).SendCompleted();
             entry.Text = aText;

@@ -66,10 +66,11 @@ namespace Backend
             }
 
             var projectName = aRequest.ProjectData?.ProjectName;
-            var files = new[]
+            // A calculation that an error of level 0 stopped has no result files.
+            var files = errors.Any(e => e.Level == 0) ? new (string, byte[])[0] : new[]
             {
                 ("materials.pdf", Pdf("List of materials: " + projectName, materials)),
-                ("parameters.pdf", Pdf("Parameters: " + projectName, parameters.Concat(errors.Select(e => "Error: " + e.Message))))
+                ("parameters.pdf", Pdf("Parameters: " + projectName, parameters))
             };
             CloudStreamUtils.JoinStreams(files.Select(f => new MemoryStream(f.Item2)), out var joined, out var lengths);
             var result = new MobileAppCalculationResult

@@ -13,6 +13,9 @@ namespace Backend
 {
     public static class Server
     {
+        /// <summary>The release of this server, sent with every answer.</summary>
+        public const string PublicationRelease = "stand-in 1.0";
+
         public static int Main(string[] args)
         {
             Build(args).Run();
@@ -29,7 +32,7 @@ namespace Backend
                 var path = context.Request.Path.Value ?? string.Empty;
                 var body = await new StreamReader(context.Request.Body).ReadToEndAsync();
                 var catalogue = JsonConvert.DeserializeObject<MobileAppStartupDataResult>(File.ReadAllText(Path.Combine(folder, "catalogue.json")));
-                object answer;
+                IMobileAppResult answer;
                 if (path.EndsWith("/api/getstartupdata", StringComparison.OrdinalIgnoreCase))
                 {
                     answer = catalogue;
@@ -44,6 +47,8 @@ namespace Backend
                     return;
                 }
 
+                answer.ResultInfo = answer.ResultInfo ?? new MobileAppCalcResultInfo();
+                answer.ResultInfo.PublicationRelease = PublicationRelease;
                 context.Response.ContentType = "application/json";
                 await context.Response.WriteAsync(JsonConvert.SerializeObject(answer));
             });

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Concurrent;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 
 namespace TalnoVo.Smart.Tests
 {
@@ -18,12 +21,22 @@ namespace TalnoVo.Smart.Tests
 
         public static string Folder => AppContext.BaseDirectory;
 
+        /// <summary>The bodies of the requests that the server got, in order.</summary>
+        public static ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
+
         public static void Start()
         {
             HttpClient.DefaultProxy = new WebProxy($"http://127.0.0.1:{Port}");
             if (_server == null)
             {
                 _server = Backend.Server.Build(new[] { "--urls", $"http://127.0.0.1:{Port}", "--Logging:LogLevel:Default=Warning" });
+                _server.Use(async (context, next) =>
+                {
+                    context.Request.EnableBuffering();
+                    Requests.Enqueue(await new StreamReader(context.Request.Body, leaveOpen: true).ReadToEndAsync());
+                    context.Request.Body.Position = 0;
+                    await next();
+                });
                 // Away from the app's main-thread context, which nobody pumps while this waits.
                 Task.Run(() => _server.StartAsync()).GetAwaiter().GetResult();
             }

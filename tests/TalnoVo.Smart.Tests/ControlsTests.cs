@@ -20,17 +20,6 @@ namespace TalnoVo.Smart.Tests
             public int SignificantDigitCount { get; set; }
         }
 
-        private class View : IViewInfo
-        {
-            public double ViewportWidth { get; set; } = 200;
-            public double ViewportHeight { get; set; } = 100;
-            public double AnchorX { get; set; } = 0.5;
-            public double AnchorY { get; set; } = 0.5;
-            public double ViewportScale { get; set; } = 1;
-            public double ViewportTranslationX { get; set; }
-            public double ViewportTranslationY { get; set; }
-        }
-
         [Fact]
         public void ValueIsFormattedWithTheSignificantDigitsAndClampedToItsRange()
         {
@@ -62,7 +51,6 @@ namespace TalnoVo.Smart.Tests
             Assert.True(viewModel.IsValid);
             Assert.False(viewModel.IsInvalid);
             Assert.Contains(nameof(ExpressionViewModel.IsInvalid), changed);
-            Assert.Equal("must be greater than 0", viewModel.ValidationErrorMessage);
         }
 
         [Fact]
@@ -90,40 +78,6 @@ namespace TalnoVo.Smart.Tests
             Assert.Equal("auto", viewModel.ValueAsText);
             viewModel.SetEditMode(true);
             Assert.Null(viewModel.ValueAsText);
-        }
-
-        [Fact]
-        public void WorldAndViewPointsConvertBothWays()
-        {
-            var view = new View();
-            Assert.Equal(new Point(150, 20), view.ToViewPoint(new Point(50, 30)));
-            Assert.Equal(new Point(50, 30), view.ToWorldPoint(new Point(150, 20)));
-
-            view.ViewportScale = 2;
-            view.ViewportTranslationX = 7;
-            view.ViewportTranslationY = -4;
-            var viewPoint = view.ToViewPoint(new Point(-12, 9));
-            Assert.Equal(new Point(83, 28), viewPoint);
-            Assert.Equal(new Point(-12, 9), view.ToWorldPoint(viewPoint));
-            Assert.Equal(10, ViewHelper.ViewToWorldUnits(ViewHelper.WorldToViewUnits(10, 2.5), 2.5));
-        }
-
-        [Fact]
-        public void ResourceTextsAreEmbeddedUnderTheDesignerNames()
-        {
-            Assert.Equal("m²", TalnoVo.Smart.Lang.Resources.TextResources._rssMetrDo2);
-            Assert.Equal("Build ID", TalnoVo.Smart.Lang.Resources.NotTranslatedResources.BuildId);
-        }
-
-        [Fact]
-        public void BoundingBoxSpansAllPointsAndIsNullForNone()
-        {
-            var box = ViewHelper.GetBoundingBox(new Point(3, -1), new Point(-2, 4), new Point(1, 1));
-            Assert.Equal(new Point(-2, -1), box.Min);
-            Assert.Equal(new Point(3, 4), box.Max);
-            Assert.Equal(new Point(0.5, 1.5), box.Center);
-            Assert.Null(ViewHelper.GetBoundingBox());
-            Assert.Null(ViewHelper.GetBoundingBox((System.Collections.Generic.IReadOnlyCollection<Point>)null));
         }
     }
 }

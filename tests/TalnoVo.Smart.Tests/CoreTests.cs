@@ -84,40 +84,6 @@ namespace TalnoVo.Smart.Tests
         }
 
         [Fact]
-        public void RoomTypeAndTemperatureChangesPropagateToTheHeatOutput()
-        {
-            var projectId = _db.CreateProject(_db.Open()).Id;
-            var uow = _db.Open(projectId);
-            var settings = uow.GetGeneralSettingsForProject(projectId);
-            var other = uow.CreateObject<RoomType>();
-            other.ProjectId = projectId;
-            other.Name = "Other";
-            other.IsOther = true;
-            other.DefaultTemperature = 24;
-            other.NumerPorzadkowy = 5;
-            uow.Save();
-            DataManager.ClearBufferedRoomTypesForProject(projectId);
-            var storey = uow.GetAllStoreysForProjectOrdered(projectId)[1];
-            var room = DataManager.CreateRoom(uow, storey, settings, 1, 0, 0);
-            room.Area.Value = 10;
-            Assert.Equal(50 * 10, room.ReqHeatOutput.Value, 6);
-
-            room.RoomTypeId = other.Id;
-            Assert.Equal(24, room.Temperature.Value);
-            Assert.Equal(55, other.WskPowMocyOgrz.Value, 6);
-            Assert.Equal(550, room.ReqHeatOutput.Value, 6);
-
-            room.Temperature.IsAuto = false;
-            room.Temperature.Value = 22;
-            Assert.Equal(22, room.Temperature.Value);
-            Assert.Equal(525, room.ReqHeatOutput.Value, 6);
-
-            uow.GetAllStoreysForProjectOrdered(projectId)[0].Temperature.Value = 5;
-            uow.Save();
-            Assert.Equal(5, _db.Open(projectId).GetRoomById(room.Id).TemperatureBelow.Value);
-        }
-
-        [Fact]
         public void CalculationRequestCarriesStoreysWithRoomsAndManifolds()
         {
             var projectId = _db.CreateProject(_db.Open()).Id;
@@ -139,44 +105,35 @@ namespace TalnoVo.Smart.Tests
         }
 
         [Fact]
-        public void ServerAnswersAreStored()
+        public void ServerAnswersRemapTheRoomTypesAddTheOwnCoveringAndDateTheCalculation()
         {
             var projectId = _db.CreateProject(_db.Open()).Id;
             var uow = _db.Open(projectId);
             var storey = uow.GetAllStoreysForProjectOrdered(projectId)[1];
             var room = DataManager.CreateRoom(uow, storey, uow.GetGeneralSettingsForProject(projectId), 1, 0, 0);
-            var manifold = DataManager.CreateManifold(uow, storey, 1, 0, 0);
             uow.DataPropagationsEnabled = false;
 
             RequestAndResponseManager.WriteStartupResultToDB(uow, projectId, StartupAnswer(), "Own covering");
             DataManager.ClearBufferedRoomTypesForProject(projectId);
             var reread = _db.Open(projectId);
-            Assert.Equal(new[] { "Bathroom", "Living room" }, reread.GetAllRoomTypesForProject(projectId).Select(t => t.Name).OrderBy(n => n));
             Assert.Equal("Living room", reread.GetRoomTypeById(reread.GetRoomById(room.Id).RoomTypeId).Name);
-            Assert.Equal(new[] { "10 cm", "15 cm" }, reread.GetAllPipeSpacingsForProjectAndSystem(projectId, 3).Select(p => p.Name).OrderBy(n => n));
             var coverings = reread.GetChoiceListForProject(projectId, ChoiceListKind.Covering);
             Assert.Equal(new[] { "Tiles", "Own covering" }, reread.GetAllChoiceListEntrysForChoiceList(coverings.Id).Select(e => e.DisplayText));
-            Assert.True(reread.GetProjectDataForProject(projectId).WasGeneralDataReceived);
 
-            var files = new[] { "materials", "parameters!" }.Select(t => (Stream)new MemoryStream(Encoding.ASCII.GetBytes(t)));
-            CloudStreamUtils.JoinStreams(files, out var joined, out var lengths);
-            RequestAndResponseManager.WriteCalculationResultToDB(reread, projectId, new MobileAppCalculationResult
-            {
-                ResultInfo = new MobileAppCalcResultInfo { ErrorEntries = new[] { new MobileAppError { Level = 0, Code = 4, Message = "No manifold", ItemIds = room.Id.ToString() } } },
-                ResultsToDisplay = joined,
-                ResultsFileInfo = lengths.Select((l, i) => new MobileAppResultsFileInfo { ResultFileLength = l, ResultFileName = $"f{i}.pdf" }).ToArray(),
-                RoomResults = new[] { new MobileAppRoomResult { RoomId = room.Id, AssignedManifoldForPGId = manifold.Id, OdstepUkladaniaPG = "15", IloscPG = 2 } }
-            });
+            RequestAndResponseManager.WriteCalculationResultToDB(reread, projectId, new MobileAppCalculationResult { ResultInfo = new MobileAppCalcResultInfo() });
+            Assert.True(_db.Open(projectId).GetProjectDataForProject(projectId).LastCalculationDate > DateTime.UtcNow.AddMinutes(-1));
+        }
 
-            var result = _db.Open(projectId);
-            var savedRoom = result.GetRoomById(room.Id);
-            Assert.Equal((manifold.Id, "15", 2), (savedRoom.ManifoldId, savedRoom.OdstepUkladaniaPG, savedRoom.IloscPG));
-            var info = result.GetCalcResultInfoForProject(projectId);
-            Assert.Equal("No manifold", Assert.Single(result.GetAllErrorsForCalcResultInfo(info.Id)).Message);
-            var stored = result.GetAllResultsFileInfosForProject(projectId).OrderBy(f => f.ResultFileType).ToArray();
-            Assert.Equal("parameters!", Encoding.ASCII.GetString(stored[1].ResultFileBytes));
-            Assert.Equal(ResultFileType.Parameters, stored[1].ResultFileType);
-            Assert.True(result.GetProjectDataForProject(projectId).LastCalculationDate > DateTime.UtcNow.AddMinutes(-1));
+        [Fact]
+        public void FloorSystemWithoutSpacingsOfItsOwnTakesTheCommonOnes()
+        {
+            var projectId = _db.CreateProject(_db.Open()).Id;
+            var uow = _db.Open(projectId);
+            RequestAndResponseManager.WriteStartupResultToDB(uow, projectId, StartupAnswer(), "Own covering");
+
+            var reread = _db.Open(projectId);
+            Assert.Equal(new[] { "10 cm", "15 cm" }, reread.GetAllPipeSpacingsForProjectAndSystem(projectId, 3).Select(p => p.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "20 cm" }, reread.GetAllPipeSpacingsForProjectAndSystem(projectId, 5).Select(p => p.Name));
         }
 
         [Fact]

@@ -1,5 +1,8 @@
 using System;
 using System.Linq;
+using AndroidHost;
+using TalnoVo.Controls;
+using TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView;
 using TalnoVo.Smart.NorneNor.DebugSettingsPage;
 using TalnoVo.Smart.NorneNor.HtmlViewerPage;
 using TalnoVo.Smart.NorneNor.ManifoldDataPage;
@@ -8,7 +11,10 @@ using TalnoVo.Smart.NorneNor.ProjectPage;
 using TalnoVo.Smart.NorneNor.RoomPage;
 using TalnoVo.Smart.NorneNor.StartPage;
 using TalnoVo.Smart.NorneNorBase;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
+using Bitmap = Android.Graphics.Bitmap;
 
 namespace TalnoVo.Smart.Tests
 {
@@ -26,6 +32,11 @@ namespace TalnoVo.Smart.Tests
 
         private string Do(params string[] aCommands) => string.Concat(aCommands.Select(_app.Phone.Execute));
 
+        /// <summary>The drawing of a view of the page, as its Android renderer makes it.</summary>
+        private static Bitmap Drawing(VisualElement aView) => Phone.Draw(Platform.CreateRendererWithContext(aView, Xamarin.Forms.Forms.Context));
+
+        private static bool IsDrawn(Bitmap aDrawing, double anX, double anY) => (aDrawing.GetPixel((int)(anX * (aDrawing.Width - 1)), (int)(anY * (aDrawing.Height - 1))) >> 24) != 0;
+
         private string[] StoreyNames() => _app.Database(_app.ProjectId).GetAllStoreysForProjectOrdered(_app.ProjectId).Select(s => s.Name).ToArray();
 
         [Fact]
@@ -37,6 +48,12 @@ namespace TalnoVo.Smart.Tests
             Do("tap GoNext", "tap StoreyActionCommand#3", "type ExtTempExpression -16");
             _app.Phone.PumpUntil(() => StoreyNames().Length == 4);
             Assert.Equal(new[] { "Basement", "First Floor", "Second Floor", "Attic" }, StoreyNames());
+            // The roof halves slope outwards; the storey labels sit on circles.
+            var shapes = _app.Phone.Elements().OfType<ShapeView>().ToList();
+            var (leftRoof, rightRoof, circle) = (Drawing(shapes[0]), Drawing(shapes[1]), Drawing(shapes[3]));
+            Assert.Equal((false, true, true), (IsDrawn(leftRoof, 0.05, 0.05), IsDrawn(leftRoof, 0.95, 0.05), IsDrawn(leftRoof, 0.05, 0.95)));
+            Assert.Equal((true, false), (IsDrawn(rightRoof, 0.05, 0.05), IsDrawn(rightRoof, 0.95, 0.05)));
+            Assert.Equal((true, false), (IsDrawn(circle, 0.5, 0.5), IsDrawn(circle, 0.05, 0.05)));
 
             Do("tap StoreyActionCommand#2", "answer Cancel");
             Assert.Equal(4, StoreyNames().Length);
@@ -52,8 +69,15 @@ namespace TalnoVo.Smart.Tests
         {
             _app.StartRegistered();
             _app.NewProject();
-            Do("open StoreyDataPageView_201", "type Description Living area", "tap IsBelowGround", "open StartPageView_1200");
+            Do("open StoreyDataPageView_201", "type Description Living area", "type Name Hall");
+            var screen = Do("tap IsAuto", "menu");
+            Assert.Contains("== Storey data: First Floor", screen);
+            Assert.Contains("label \"Storey First Floor (Data)\"", screen);
 
+            screen = Do("menu", "tap IsBelowGround", "menu");
+            Assert.Contains("entry [Name] \"First Above Ground Floor\"", screen);
+            Assert.Contains("label \"Storey First Above Ground Floor (Data)\"", screen);
+            Do("menu", "open StartPageView_1200");
             var storey = _app.Database().GetAllStoreys().Single(s => s.Description == "Living area");
             Assert.True(storey.IsBelowGround);
         }
@@ -64,9 +88,20 @@ namespace TalnoVo.Smart.Tests
             _app.StartRegistered();
             _app.NewProject();
             _app.DrawRoomAndManifold();
-            var screen = Do("tap ZoomAllCommand", "tap ChangeScaleCommand");
-            Assert.Contains("RoomView \"First Floor01\"", screen);
-            Assert.Contains("ManifoldView \"RSFirst Floor01\"", screen);
+            Assert.Contains("ManifoldView \"RSFirst Floor01\"", _app.Phone.Screen());
+
+            // A larger marker scale draws the room larger; zoom all brings the panned plan back.
+            Do("tap ChangeScaleCommand", "gesture StoreyImageViewControl Panning 300 500 150 90", "gesture StoreyImageViewControl Panned 450 590");
+            Assert.Equal(1.5, _app.Phone.Elements().OfType<RoomView>().Single().Scale);
+            var plan = (StoreyImageViewControlViewModel)_app.Phone.Find("StoreyImageViewControl").BindingContext;
+            Assert.NotEqual(0, plan.ViewportTranslationX);
+            Do("tap ZoomAllCommand", "tap SelectToolCommandEdit");
+            Assert.Equal((0.0, 0.0), (plan.ViewportTranslationX, plan.ViewportTranslationY));
+            var room = _app.Database().GetAllRooms().Single();
+            var point = plan.ToViewPoint(new Point(room.X, room.Y));
+            Do(FormattableString.Invariant($"gesture StoreyImageViewControl Tapped {point.X} {point.Y}"));
+            Assert.IsType<RoomPageView>(_app.Page);
+            Do("type Area 12", "tap GoBack");
 
             Do("tap SelectToolCommandDelete", "gesture StoreyImageViewControl Tapped 100 200", "answer OK");
             Assert.DoesNotContain("RoomView", _app.Phone.Screen());
@@ -82,11 +117,24 @@ namespace TalnoVo.Smart.Tests
             Do("tap SelectToolCommandEdit", "gesture StoreyImageViewControl Tapped 100 200");
             Assert.IsType<RoomPageView>(_app.Page);
 
-            Do("type Area 18.5", "pick SelectedRoomType Bathroom", "pick SelectedManifoldIndex RSFirst Floor01", "tap GoBack");
+            // Only a room of the "other" type takes a temperature of its own.
+            Assert.Contains("entry [ValueAsText] \"22.0\" ()\n", Do("pick SelectedRoomType Other", "type Temperature 22").Replace("\r", ""));
+            var screen = Do("type Area 18.5", "pick SelectedRoomType Bathroom").Replace("\r", "");
+            Assert.Contains("label \"Room Temperature\"\n  entry [ValueAsText] \"24.0\" () disabled", screen);
+
+            // Back on auto, the covering is the room type's.
+            Do("pick SelectedCoveringIndex Carpet");
+            _app.Phone.Tap(_app.Phone.Elements(_app.Phone.Find("CoveringAutoViewModel")).OfType<Image>().First());
+            Assert.Contains("picker [SelectedCoveringIndex] \"Tiles\"", Do("pick SelectedManifoldIndex RSFirst Floor01", "tap GoBack"));
 
             var room = _app.Database(_app.ProjectId).GetAllRooms().Single();
             Assert.Equal((18.5, 24.0, 18.5 * 60), (room.Area.Value, room.Temperature.Value, room.ReqHeatOutput.Value));
+            Assert.Equal((81, true), (room.Covering, room.IsCoveringAuto));
             Assert.Equal(_app.Database().GetAllManifolds().Single().Id, room.ManifoldId);
+
+            // The plan links the room, above left, with its manifold, below right.
+            var link = Drawing(_app.Phone.Elements().OfType<RoomManifoldLinkView>().Single());
+            Assert.Equal((true, false, true), (IsDrawn(link, 0.1, 0.1), IsDrawn(link, 0.9, 0.1), IsDrawn(link, 0.9, 0.9)));
         }
 
         [Fact]
@@ -99,10 +147,10 @@ namespace TalnoVo.Smart.Tests
             Assert.IsType<ManifoldDataPageView>(_app.Page);
 
             var screen = Do("type Name RS-A", "pick SelectedManifoldType Brass manifold");
-            Assert.Matches("picker \\[ManifoldCabinet\\] \"[^\"]*\" of: Flush cabinet\r?\n", screen);
+            Assert.Matches("picker \\[ManifoldCabinet\\] \"Flush cabinet\" of: Flush cabinet\r?\n", screen);
             Do("tap GoBack");
             var manifold = _app.Database().GetAllManifolds().Single();
-            Assert.Equal(("RS-A", 52, false), (manifold.Name, manifold.Type, manifold.TypeAuto));
+            Assert.Equal(("RS-A", 52, false, 101, true), (manifold.Name, manifold.Type, manifold.TypeAuto, manifold.Cabinet, manifold.CabinetAuto));
         }
 
         [Fact]
@@ -115,16 +163,22 @@ namespace TalnoVo.Smart.Tests
             Do("open StartPageView_1200", "tap OpenProjectCommand");
             Assert.IsType<ProjectListPageView>(_app.Page);
 
+            // Beta is the older one: newest first, then by name down, up, then by date up.
             string Rows() => string.Join(",", ((ProjectListPageViewModel)_app.Page.BindingContext).Projects.Select(p => p.ProjectName));
-            var before = Rows();
+            Assert.Equal("Alpha,Beta", Rows());
             Do("tap SortOrderChangeCommandName");
-            Assert.NotEqual(before, Rows());
-            Assert.Contains(Rows(), new[] { "Alpha,Beta", "Beta,Alpha" });
+            Assert.Equal("Beta,Alpha", Rows());
+            Do("tap SortOrderChangeCommandName");
+            Assert.Equal("Alpha,Beta", Rows());
+            Do("tap SortOrderChangeCommandDate");
+            Assert.Equal("Beta,Alpha", Rows());
 
             Do("tap DeleteWithConfirmCommand#0", "answer OK");
-            Assert.Single(((ProjectListPageViewModel)_app.Page.BindingContext).Projects);
-            Do("row Projects 0");
+            Assert.Equal("Alpha", Rows());
+            // A reopened project keeps its full menu when its name is typed again.
+            Do("row Projects 0", "type ProjectName ", "type ProjectName Alpha");
             Assert.NotEqual(0, _app.ProjectId);
+            Assert.Contains("\"CALCULATION RESULTS\"", Do("menu"));
         }
 
         [Fact]
@@ -149,13 +203,16 @@ namespace TalnoVo.Smart.Tests
                 _app.Phone.Tap(_app.Phone.Find("OpenDebugFormCommand"));
             }
 
-            Do("wait 3.5");
-            Assert.IsType<DebugSettingsPageView>(_app.Page);
+            Assert.True(_app.Phone.PumpUntil(() => _app.Page is DebugSettingsPageView));
 
-            Do("pick SelectedServerIndex Local", "tap ShowOriginalExceptionIsOn", "tap AcceptValuesAndCloseWindowCommand");
+            Do("pick SelectedServerIndex Local", "tap ShowOriginalExceptionIsOn", "tap ShowServerVersion", "tap AcceptValuesAndCloseWindowCommand");
             var settings = ApplicationManagerSingleton.Current.DebugSettingsValue;
             Assert.Equal(("Local", true), (settings.ServerType, settings.ShowOriginalException));
             Assert.IsType<StartPageView>(_app.Page);
+
+            // The menu shows the release of the server that answered last.
+            _app.NewProject();
+            Assert.Contains($"label \"ServerVersion: \"\n  label \"{Backend.Server.PublicationRelease}\"", Do("menu").Replace("\r", ""));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.NorneNor.GeneralPage;
@@ -26,19 +25,35 @@ namespace TalnoVo.Smart.Tests
             BackendServer.Start();
         }
 
-        /// <summary>The first floor's room and manifold, drawn on its plan, and a room on the attic with no manifold.</summary>
-        private (int Room, int Manifold, int RoomWithoutManifold) DrawPlan()
+        /// <summary>The first floor's room and manifold, drawn on its plan.</summary>
+        private (int Room, int Manifold) DrawPlan()
         {
             _app.DrawRoomAndManifold();
             var uow = _app.Database(_app.ProjectId);
             var storeys = uow.GetAllStoreysForProjectOrdered(_app.ProjectId);
             var room = uow.GetAllRoomsForStorey(storeys[1].Id).Single();
             room.Area.Value = 24;
-            var attic = storeys[2];
-            attic.IsHeated = true;
-            var roomWithoutManifold = Core.MainModule.DataManager.CreateRoom(uow, attic, uow.GetGeneralSettingsForProject(_app.ProjectId), 1, 0, 0);
             uow.Save();
-            return (room.Id, uow.GetAllManifoldsForStorey(storeys[1].Id).Single().Id, roomWithoutManifold.Id);
+            return (room.Id, uow.GetAllManifoldsForStorey(storeys[1].Id).Single().Id);
+        }
+
+        /// <summary>A room on the heated attic, which has no manifold.</summary>
+        private int AddRoomWithoutManifold()
+        {
+            var uow = _app.Database(_app.ProjectId);
+            var attic = uow.GetAllStoreysForProjectOrdered(_app.ProjectId)[2];
+            attic.IsHeated = true;
+            var room = Core.MainModule.DataManager.CreateRoom(uow, attic, uow.GetGeneralSettingsForProject(_app.ProjectId), 1, 0, 0);
+            uow.Save();
+            return room.Id;
+        }
+
+        private string Calculate()
+        {
+            _app.Phone.Execute("open ResultsPageView_300");
+            _app.Phone.Execute("tap CalculateCommand");
+            _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
+            return _app.Phone.Screen();
         }
 
         [Fact]
@@ -104,65 +119,62 @@ namespace TalnoVo.Smart.Tests
         }
 
         [Fact]
-        public void CalculationStoresEachRoomsResultListsErrorsAndKeepsBothFiles()
+        public void CalculationStoresEachRoomsResultAndItsFilesOrListsTheErrors()
         {
             _app.StartRegistered();
             _app.NewProject();
             var plan = DrawPlan();
 
-            _app.Phone.Execute("open ResultsPageView_300");
-            _app.Phone.Execute("tap CalculateCommand");
-            _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
-
+            Calculate();
             var uow = _app.Database(_app.ProjectId);
             var room = uow.GetRoomById(plan.Room);
             Assert.Equal((plan.Manifold, "20", 2), (room.ManifoldId, room.OdstepUkladaniaPG, room.IloscPG));
-            Assert.Equal(plan.RoomWithoutManifold.ToString(), uow.GetAllErrorsForCalcResultInfo(uow.GetCalcResultInfoForProject(_app.ProjectId).Id).Single().ItemIds);
-            var files = uow.GetAllResultsFileInfosForProject(_app.ProjectId).OrderBy(f => f.ResultFileType).ToList();
-            Assert.Equal(new[] { "materials.pdf", "parameters.pdf" }, files.Select(f => f.ResultFileName));
-            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(files[1].ResultFileBytes, 0, 4));
-            Assert.Contains("DIALOG Alert \"Error occurred. Try again or contact Smart-Therm Support Team.\"", _app.Phone.Screen());
+            Assert.Equal(new[] { "materials.pdf", "parameters.pdf" }, uow.GetAllResultsFileInfosForProject(_app.ProjectId).OrderBy(f => f.ResultFileType).Select(f => f.ResultFileName));
+            Assert.Matches("opened content://.*/parameters.pdf \\(application/pdf\\)", _app.Phone.Execute("tap ShowPdfFileCommandParameters"));
+
+            var roomWithoutManifold = AddRoomWithoutManifold();
+            Assert.Contains("DIALOG Alert \"Error occurred. Try again or contact Smart-Therm Support Team.\"", Calculate());
+            uow = _app.Database(_app.ProjectId);
+            Assert.Equal(roomWithoutManifold.ToString(), uow.GetAllErrorsForCalcResultInfo(uow.GetCalcResultInfoForProject(_app.ProjectId).Id).Single().ItemIds);
+            // A calculation that an error stopped has no result files.
+            Assert.Empty(uow.GetAllResultsFileInfosForProject(_app.ProjectId));
 
             _app.Phone.Execute("answer OK");
-            Assert.Matches("opened content://.*/parameters.pdf \\(application/pdf\\)", _app.Phone.Execute("tap ShowPdfFileCommandParameters"));
             _app.Phone.Execute("tap ShowDiagnosticsCommand");
             _app.Phone.Execute("row ErrorEntries 0");
             Assert.IsType<RoomPageView>(_app.Page);
-            Assert.Equal(_app.Database(_app.ProjectId).GetRoomById(plan.RoomWithoutManifold).Name, ((RoomPageViewModel)_app.Page.BindingContext).Name);
+            Assert.Equal(_app.Database(_app.ProjectId).GetRoomById(roomWithoutManifold).Name, ((RoomPageViewModel)_app.Page.BindingContext).Name);
         }
 
         [Fact]
-        public void SendingTheProjectMailsItToItsRecipients()
+        public void ResultsThatCouldNotBeCompletedAreSentOnlyToTheDesignerAndThePartner()
         {
             _app.StartRegistered();
             _app.NewProject();
+            _app.Phone.Execute("type ClientEmail client@example.com");
             DrawPlan();
-            var outbox = Path.Combine(BackendServer.Folder, "outbox");
-            var before = Directory.CreateDirectory(outbox).GetFiles().Length;
+            AddRoomWithoutManifold();
+            Calculate();
+            _app.Phone.Execute("answer OK");
 
-            _app.Phone.Execute("open ResultsPageView_300");
-            _app.Phone.Execute("tap SendProjectCommand");
+            Assert.Contains("DIALOG Alert \"\" I understand that sending", _app.Phone.Execute("tap SendProjectCommand"));
             var screen = _app.Phone.Execute("answer OK");
-            _app.Phone.PumpUntil(() => Directory.GetFiles(outbox).Length > before);
             _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
-            screen += _app.Phone.Screen();
 
-            Assert.Contains("toast: Project delivered to the indicated adresses", screen);
-            var mail = Directory.GetFiles(outbox).OrderBy(File.GetLastWriteTimeUtc).Last();
-            Assert.Equal(before + 1, Directory.GetFiles(outbox).Length);
-            Assert.Contains("To: jan@example.com, partner@example.com", File.ReadAllText(mail));
+            Assert.Contains("toast: Project delivered to the indicated adresses", screen + _app.Phone.Screen());
+            var request = Newtonsoft.Json.JsonConvert.DeserializeObject<Core.MobileAppCalculationRequest>(BackendServer.Requests.Last());
+            Assert.True(request.SendEmailAfter);
+            Assert.Equal(("jan@example.com", "", "partner@example.com"), (request.ProjectData.DesignerEmailAddresses, request.ProjectData.ClientEmail, request.ProjectData.PartnerEmail));
         }
 
         [Fact]
         public void AServerExceptionIsShownAndNothingIsStored()
         {
             _app.StartRegistered();
-            BackendServer.Stop();
             var uow = _app.Database();
             var project = Core.MainModule.DataManager.CreateProject(uow, 164881, new[] { true }, new double?[] { 20 }, new[] { false });
             uow.GetProjectDataForProject(project.Id).ProjectName = "Offline";
             uow.Save();
-            BackendServer.Start();
             _app.Phone.Execute("tap OpenProjectCommand");
             _app.Phone.Execute("row Projects 0");
             var projectUow = _app.Database(project.Id);
@@ -173,11 +185,7 @@ namespace TalnoVo.Smart.Tests
             projectUow.Save();
             Core.MainModule.DataManager.CreateRoom(projectUow, storey, projectUow.GetGeneralSettingsForProject(project.Id), 1, 0, 0);
 
-            _app.Phone.Execute("open ResultsPageView_300");
-            _app.Phone.Execute("tap CalculateCommand");
-            _app.Phone.PumpUntil(() => !((ResultsPageViewModel)_app.Page.BindingContext).IsCalculationOnServer);
-
-            Assert.Contains("DIALOG Alert \"NorneNor\" The floor system 0 is not in the catalogue.", _app.Phone.Screen());
+            Assert.Contains("DIALOG Alert \"NorneNor\" The floor system 0 is not in the catalogue.", Calculate());
             Assert.Empty(_app.Database(project.Id).GetAllCalcResultInfosForProject(project.Id));
         }
     }

@@ -435,6 +435,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
             GeneralSettings = DataSource.GetGeneralSettingsForProject(ProjectId);
             FillChoiceListsFromDb();
             FillDataFromDb();
+            IsTemplateLoaded = true;
             ApplicationManager.Menu.BeginInvokeShowFullMenu();
         }
 

@@ -115,6 +115,10 @@ namespace TalnoVo.Smart.NorneNor.StoreyDataPage
 						}
 
 						OnDataPropertyChanged("NameCalcViewModel");
+						OnPropertyChanged("Name");
+						OnPropertyChanged("Title");
+						SavePageData();
+						ApplicationManager.Menu.BeginInvokeRefreshStoreysInMenu();
 					}
 				});
 			}
@@ -233,6 +237,10 @@ namespace TalnoVo.Smart.NorneNor.StoreyDataPage
 					StoreyManager.RenameRoomsOnStories(DataSource, changedStoreys);
 
 					OnDataPropertyChanged("IsBelowGround");
+					OnPropertyChanged("Name");
+					OnPropertyChanged("Title");
+					SavePageData();
+					ApplicationManager.Menu.BeginInvokeRefreshStoreysInMenu();
 				}
 			}
 		}
