@@ -276,11 +276,17 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
+        /// <summary>The list's rows, made from its items as Android's list makes them.</summary>
+        public static List<Cell> Rows(ListView aList)
+        {
+            var items = ((ITemplatedItemsView<Cell>)aList).TemplatedItems;
+            return Enumerable.Range(0, items.Count).Select(i => items[i]).ToList();
+        }
+
         /// <summary>As Android's list does: each row's view is set up and laid out across the list, at the row's height.</summary>
         public static void LayoutRows(ListView aList)
         {
-            var rows = ((ITemplatedItemsView<Cell>)aList).TemplatedItems;
-            foreach (var row in Enumerable.Range(0, rows.Count).Select(i => rows[i]).OfType<ViewCell>())
+            foreach (var row in Rows(aList).OfType<ViewCell>())
             {
                 EnableTree(row.View);
                 var height = row.Height > 0 ? row.Height : aList.RowHeight > 0 ? aList.RowHeight : row.View.Measure(aList.Width, double.PositiveInfinity).Request.Height;

@@ -11,7 +11,6 @@ using Android.OS;
 using Android.Widget;
 using TalnoVo.Smart.NorneNor_Droid;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xamarin.Forms.Platform.Android;
 
 namespace AndroidHost
@@ -164,7 +163,7 @@ namespace AndroidHost
                 }
             }
 
-            var children = aRoot is ListView list ? Rows(list).Cast<Element>() : Children(aRoot);
+            var children = aRoot is ListView list ? HeadlessPlatform.Rows(list).Cast<Element>() : Children(aRoot);
             foreach (var child in children.ToList())
             {
                 foreach (var element in Elements(child))
@@ -172,12 +171,6 @@ namespace AndroidHost
                     yield return element;
                 }
             }
-        }
-
-        private static List<Cell> Rows(ListView aList)
-        {
-            var items = ((ITemplatedItemsView<Cell>)aList).TemplatedItems;
-            return Enumerable.Range(0, items.Count).Select(i => items[i]).ToList();
         }
 
         private void Describe(Element anElement, StringBuilder aText, string anIndent)
@@ -220,7 +213,7 @@ namespace AndroidHost
                     break;
                 case ListView list:
                     aText.AppendLine($"{anIndent}list {id}");
-                    var rows = Rows(list);
+                    var rows = HeadlessPlatform.Rows(list);
                     for (var i = 0; i < rows.Count; i++)
                     {
                         aText.AppendLine($"{anIndent}  row {i}{(Equals(list.SelectedItem, rows[i].BindingContext) ? " (selected)" : "")}:");
@@ -284,7 +277,7 @@ namespace AndroidHost
                     toggle.IsToggled = !toggle.IsToggled;
                     return;
                 case Cell cell when cell.Parent is ListView list:
-                    list.NotifyRowTapped(Rows(list).IndexOf(cell), cell);
+                    list.NotifyRowTapped(HeadlessPlatform.Rows(list).IndexOf(cell), cell);
                     return;
             }
 
@@ -303,7 +296,7 @@ namespace AndroidHost
 
                 if (element is Cell cell && cell.Parent is ListView list)
                 {
-                    list.NotifyRowTapped(Rows(list).IndexOf(cell), cell);
+                    list.NotifyRowTapped(HeadlessPlatform.Rows(list).IndexOf(cell), cell);
                     return;
                 }
             }
@@ -334,7 +327,7 @@ namespace AndroidHost
 
         public void Row(ListView aList, int anIndex)
         {
-            var rows = Rows(aList);
+            var rows = HeadlessPlatform.Rows(aList);
             aList.NotifyRowTapped(anIndex, rows[anIndex]);
         }
 
@@ -342,7 +335,7 @@ namespace AndroidHost
         public void Open(string aTitle)
         {
             var menuList = Elements(Main.Master).OfType<ListView>().First();
-            var rows = Rows(menuList);
+            var rows = HeadlessPlatform.Rows(menuList);
             var index = rows.FindIndex(r => Elements(r).OfType<Label>().Any(l => string.Equals(l.Text, aTitle, StringComparison.OrdinalIgnoreCase))
                                             || r.BindingContext?.GetType().GetProperty("AutomationId")?.GetValue(r.BindingContext) as string == aTitle);
             if (index < 0)
@@ -408,14 +401,13 @@ namespace AndroidHost
             var files = new List<string>();
             foreach (var element in Elements().OfType<VisualElement>().ToList())
             {
-                var renderer = Platform.CreateRendererWithContext(element, _activity);
-                if (renderer == null)
+                using var bitmap = Draw(element);
+                if (bitmap == null)
                 {
                     continue;
                 }
 
                 var file = Path.Combine(aFolder, $"{index++:00}_{element.GetType().Name}.png");
-                using (var bitmap = Draw(renderer))
                 using (var stream = File.Create(file))
                 {
                     bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 100, stream);
@@ -427,17 +419,22 @@ namespace AndroidHost
             return files;
         }
 
-        /// <summary>The renderer's drawing on a bitmap the size of its element, in screen pixels.</summary>
-        public static Android.Graphics.Bitmap Draw(IVisualElementRenderer aRenderer)
+        /// <summary>The drawing of the element's renderer on a bitmap of its size, in screen pixels; null when it has no renderer.</summary>
+        public Android.Graphics.Bitmap Draw(VisualElement anElement)
         {
-            var element = aRenderer.Element;
-            var density = aRenderer.View.Resources.DisplayMetrics.Density;
-            var width = element.Width > 0 ? element.Width : element.WidthRequest;
-            var height = element.Height > 0 ? element.Height : element.HeightRequest;
+            var renderer = Platform.CreateRendererWithContext(anElement, _activity);
+            if (renderer == null)
+            {
+                return null;
+            }
+
+            var density = renderer.View.Resources.DisplayMetrics.Density;
+            var width = anElement.Width > 0 ? anElement.Width : anElement.WidthRequest;
+            var height = anElement.Height > 0 ? anElement.Height : anElement.HeightRequest;
             var bitmap = Android.Graphics.Bitmap.CreateBitmap(Math.Max(1, (int)(width * density)), Math.Max(1, (int)(height * density)));
             using (var canvas = new Android.Graphics.Canvas(bitmap))
             {
-                aRenderer.View.Draw(canvas);
+                renderer.View.Draw(canvas);
             }
 
             return bitmap;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Bitmap = Android.Graphics.Bitmap;
-using AndroidHost;
 using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView;
 using TalnoVo.Smart.NorneNor.GeneralPage;
@@ -14,7 +13,6 @@ using TalnoVo.Smart.NorneNor.StoreyDataPage;
 using TalnoVo.Smart.NorneNor.StoreyViewPage;
 using TalnoVo.Smart.NorneNorBase;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace TalnoVo.Smart.Tests
@@ -97,7 +95,7 @@ namespace TalnoVo.Smart.Tests
             {
                 var room = new RoomView { Name = name, Area = area, AreaUnit = "m²", Radius = 21, RadiusSelected = 32.5f, StrokeWidth = 1, StrokeColor = Color.Black, FillColor = Color.White };
                 room.Layout(new Rectangle(0, 0, 162.5, 65));
-                return Phone.Draw(Platform.CreateRendererWithContext(room, Xamarin.Forms.Forms.Context));
+                return _app.Phone.Draw(room);
             }
 
             int Differences(Bitmap a, Bitmap b, bool upperHalf)

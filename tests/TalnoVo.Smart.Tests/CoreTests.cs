@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text;
 using TalnoVo.Smart.Core;
 using TalnoVo.Smart.Core.Communication;
 using TalnoVo.Smart.Core.Data;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using AndroidHost;
 using TalnoVo.Controls;
 using TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView;
 using TalnoVo.Smart.NorneNor.DebugSettingsPage;
@@ -12,7 +11,6 @@ using TalnoVo.Smart.NorneNor.RoomPage;
 using TalnoVo.Smart.NorneNor.StartPage;
 using TalnoVo.Smart.NorneNorBase;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 using Xunit;
 using Bitmap = Android.Graphics.Bitmap;
 
@@ -32,9 +30,6 @@ namespace TalnoVo.Smart.Tests
 
         private string Do(params string[] aCommands) => string.Concat(aCommands.Select(_app.Phone.Execute));
 
-        /// <summary>The drawing of a view of the page, as its Android renderer makes it.</summary>
-        private static Bitmap Drawing(VisualElement aView) => Phone.Draw(Platform.CreateRendererWithContext(aView, Xamarin.Forms.Forms.Context));
-
         private static bool IsDrawn(Bitmap aDrawing, double anX, double anY) => (aDrawing.GetPixel((int)(anX * (aDrawing.Width - 1)), (int)(anY * (aDrawing.Height - 1))) >> 24) != 0;
 
         private string[] StoreyNames() => _app.Database(_app.ProjectId).GetAllStoreysForProjectOrdered(_app.ProjectId).Select(s => s.Name).ToArray();
@@ -50,7 +45,7 @@ namespace TalnoVo.Smart.Tests
             Assert.Equal(new[] { "Basement", "First Floor", "Second Floor", "Attic" }, StoreyNames());
             // The roof halves slope outwards; the storey labels sit on circles.
             var shapes = _app.Phone.Elements().OfType<ShapeView>().ToList();
-            var (leftRoof, rightRoof, circle) = (Drawing(shapes[0]), Drawing(shapes[1]), Drawing(shapes[3]));
+            var (leftRoof, rightRoof, circle) = (_app.Phone.Draw(shapes[0]), _app.Phone.Draw(shapes[1]), _app.Phone.Draw(shapes[3]));
             Assert.Equal((false, true, true), (IsDrawn(leftRoof, 0.05, 0.05), IsDrawn(leftRoof, 0.95, 0.05), IsDrawn(leftRoof, 0.05, 0.95)));
             Assert.Equal((true, false), (IsDrawn(rightRoof, 0.05, 0.05), IsDrawn(rightRoof, 0.95, 0.05)));
             Assert.Equal((true, false), (IsDrawn(circle, 0.5, 0.5), IsDrawn(circle, 0.05, 0.05)));
@@ -133,7 +128,7 @@ namespace TalnoVo.Smart.Tests
             Assert.Equal(_app.Database().GetAllManifolds().Single().Id, room.ManifoldId);
 
             // The plan links the room, above left, with its manifold, below right.
-            var link = Drawing(_app.Phone.Elements().OfType<RoomManifoldLinkView>().Single());
+            var link = _app.Phone.Draw(_app.Phone.Elements().OfType<RoomManifoldLinkView>().Single());
             Assert.Equal((true, false, true), (IsDrawn(link, 0.1, 0.1), IsDrawn(link, 0.9, 0.1), IsDrawn(link, 0.9, 0.9)));
         }
 
