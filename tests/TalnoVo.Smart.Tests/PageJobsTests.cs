@@ -117,7 +117,8 @@ namespace TalnoVo.Smart.Tests
             var screen = Do("type Area 18.5", "pick SelectedRoomType Bathroom").Replace("\r", "");
             Assert.Contains("label \"Room Temperature\"\n  entry [ValueAsText] \"24.0\" () disabled", screen);
 
-            // Back on auto, the covering is the room type's.
+            // On auto, the covering shown follows the room type; back on auto after a choice, it is the type's again.
+            Assert.Contains("picker [SelectedCoveringIndex] \"Tiles\"", screen);
             Do("pick SelectedCoveringIndex Carpet");
             _app.Phone.Tap(_app.Phone.Elements(_app.Phone.Find("CoveringAutoViewModel")).OfType<Image>().First());
             Assert.Contains("picker [SelectedCoveringIndex] \"Tiles\"", Do("pick SelectedManifoldIndex RSFirst Floor01", "tap GoBack"));

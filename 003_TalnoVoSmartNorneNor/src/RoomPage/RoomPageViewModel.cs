@@ -116,6 +116,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
                     // type.
                     OnPropertyChanged(nameof(IsTppmaxVisible));
                     ((IPropertyChangedForcable)Temperature).ForceValuePropertyChanged();
+                    OnPropertyChanged(nameof(SelectedCoveringIndex));
                 }
             }
         }
