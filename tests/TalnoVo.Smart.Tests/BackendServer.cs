@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
@@ -18,8 +17,6 @@ namespace TalnoVo.Smart.Tests
     {
         private static readonly int Port = FreePort();
         private static WebApplication _server;
-
-        public static string Folder => AppContext.BaseDirectory;
 
         /// <summary>The bodies of the requests that the server got, in order.</summary>
         public static ConcurrentQueue<string> Requests { get; } = new ConcurrentQueue<string>();
