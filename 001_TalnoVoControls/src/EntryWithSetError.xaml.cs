@@ -213,6 +213,7 @@ namespace TalnoVo.Controls
             typeof(double),
             typeof(EntryWithSetError),
             13.78,
+            BindingMode.OneWayToSource,
             propertyChanged: null);
 
         public double ValidationErrorLabelHeight

@@ -106,15 +106,15 @@ namespace TalnoVo.Controls
         }
 
         /// <summary>
-        /// Reports a value for the host to read. It stays at 1.0 until the label first raises
-        /// SizeChanged.
+        /// Reports a value for the host to read: a binding carries it to the host's property. It
+        /// stays at 1.0 until the label first raises SizeChanged.
         /// </summary>
         public static readonly BindableProperty ValidationErrorLabelHeightProperty = BindableProperty.Create(
             propertyName: nameof(ValidationErrorLabelHeight),
             returnType: typeof(double),
             declaringType: typeof(EntryWithSetError),
             defaultValue: 1.0,
-            defaultBindingMode: BindingMode.OneWay);
+            defaultBindingMode: BindingMode.OneWayToSource);
 
         public double ValidationErrorLabelHeight
         {

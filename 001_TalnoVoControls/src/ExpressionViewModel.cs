@@ -227,11 +227,11 @@ namespace TalnoVo.Controls
         public string ValidationErrorMessage { get; set; }
 
         /// <summary>
-        /// Visible pencil requests 21 (5 + 16) wide and 16 high; hidden requests 0.
+        /// Visible pencil in a visible place requests 21 (5 + 16) wide and 16 high; otherwise 0.
         /// </summary>
-        public int PencilAutoWidthRequest => IsPencilAutoVisible ? PencilIconPadding + PencilIconSize : 0;
+        public int PencilAutoWidthRequest => IsPencilAutoVisible && IsPencilAutoPlaceVisible ? PencilIconPadding + PencilIconSize : 0;
 
-        public int PencilAutoHeightRequest => IsPencilAutoVisible ? PencilIconSize : 0;
+        public int PencilAutoHeightRequest => IsPencilAutoVisible && IsPencilAutoPlaceVisible ? PencilIconSize : 0;
 
         public Thickness PencilAutoPadding => new Thickness(IsPencilAutoVisible ? PencilIconPadding : 0);
 

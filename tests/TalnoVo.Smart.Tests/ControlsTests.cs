@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using TalnoVo.Controls;
+using TalnoVo.Controls.Utils;
 using Xamarin.Forms;
 using Xunit;
 
@@ -78,6 +81,12 @@ namespace TalnoVo.Smart.Tests
             Assert.Equal("auto", viewModel.ValueAsText);
             viewModel.SetEditMode(true);
             Assert.Null(viewModel.ValueAsText);
+        }
+
+        [Fact]
+        public void IndexOfFindsByTheGivenComparerInAList()
+        {
+            Assert.Equal(1, new List<string> { "Alpha", "Beta" }.IndexOf("BETA", StringComparer.OrdinalIgnoreCase));
         }
     }
 }

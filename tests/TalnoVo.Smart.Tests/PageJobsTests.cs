@@ -34,6 +34,11 @@ namespace TalnoVo.Smart.Tests
 
         private string[] StoreyNames() => _app.Database(_app.ProjectId).GetAllStoreysForProjectOrdered(_app.ProjectId).Select(s => s.Name).ToArray();
 
+        private class Host
+        {
+            public double Reserved { get; set; }
+        }
+
         [Fact]
         public void ProjectPageAddsAndDeletesStoreysAndTakesTheTemperatures()
         {
@@ -49,6 +54,13 @@ namespace TalnoVo.Smart.Tests
             Assert.Equal((false, true, true), (IsDrawn(leftRoof, 0.05, 0.05), IsDrawn(leftRoof, 0.95, 0.05), IsDrawn(leftRoof, 0.05, 0.95)));
             Assert.Equal((true, false), (IsDrawn(rightRoof, 0.05, 0.05), IsDrawn(rightRoof, 0.95, 0.05)));
             Assert.Equal((true, false), (IsDrawn(circle, 0.5, 0.5), IsDrawn(circle, 0.05, 0.05)));
+
+            // A host bound to the temperature editor's message height receives it.
+            var editor = (ExpressionEditControl)_app.Phone.Find("ExtTempExpression");
+            var host = new Host();
+            editor.SetBinding(ExpressionEditControl.ValidationErrorLabelHeightProperty, new Binding(nameof(Host.Reserved), source: host));
+            editor.Children.OfType<Label>().Single().Layout(new Rectangle(0, 0, 100, 14));
+            Assert.Equal(14, host.Reserved);
 
             Do("tap StoreyActionCommand#2", "answer Cancel");
             Assert.Equal(4, StoreyNames().Length);

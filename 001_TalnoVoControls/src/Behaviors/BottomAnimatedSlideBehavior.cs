@@ -76,6 +76,7 @@ namespace TalnoVo.Controls.Behaviors
 
         protected override void OnPropertyChanged(string propertyName = null)
         {
+            base.OnPropertyChanged(propertyName);
             if (VisualElement != null)
             {
                 // Duration changes alone never start an animation; the new value takes effect on

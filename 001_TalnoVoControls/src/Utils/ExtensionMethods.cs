@@ -139,8 +139,8 @@ namespace TalnoVo.Controls.Utils
       /// <returns>the index of the object or -1 if the object is not found.</returns>
       public static int IndexOf<T>(this IEnumerable<T> obj, T value, IEqualityComparer<T> comparer)
       {
-         // An IList uses its own IndexOf, so the comparer argument is ignored on that path.
-         if (obj is IList<T>)
+         // Without a comparer an IList uses its own IndexOf.
+         if (comparer == null && obj is IList<T>)
             return ((IList<T>)obj).IndexOf(value);
          comparer = comparer ?? EqualityComparer<T>.Default;
          // Pairs each element with its position so the first match gives its index; the anonymous
