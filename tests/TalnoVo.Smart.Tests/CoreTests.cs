@@ -51,6 +51,10 @@ namespace TalnoVo.Smart.Tests
             Assert.Equal(10, savedRoom.TemperatureBelow.Value);
             Assert.Equal(-2, savedRoom.Y);
             Assert.Equal("RSGround Floor01", reread.GetManifoldById(manifold.Id).Name);
+
+            // A room not saved yet is found by its id.
+            var unsaved = reread.CreateObject<Room>();
+            Assert.Same(unsaved, reread.GetRoomById(unsaved.Id));
         }
 
         [Fact]
@@ -109,7 +113,6 @@ namespace TalnoVo.Smart.Tests
             var uow = _db.Open(projectId);
             var storey = uow.GetAllStoreysForProjectOrdered(projectId)[1];
             var room = DataManager.CreateRoom(uow, storey, uow.GetGeneralSettingsForProject(projectId), 1, 0, 0);
-            uow.DataPropagationsEnabled = false;
 
             RequestAndResponseManager.WriteStartupResultToDB(uow, projectId, StartupAnswer(), "Own covering");
             DataManager.ClearBufferedRoomTypesForProject(projectId);

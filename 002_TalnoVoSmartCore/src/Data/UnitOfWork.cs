@@ -59,18 +59,15 @@ namespace TalnoVo.Smart.Core.Data
 
 		protected T GetWithChildren<T>(int anId) where T : Entity, new()
 		{
-			var result = _database.GetWithChildren<T>(anId);
-
-			// The database row is read even when a cached instance exists; the cached instance is
-			// returned whenever there is one.
+			// A cached instance is returned without reading the database, so a new entity that has
+			// no row yet is found too.
 			if (_entityMap.TryGetValue(anId, out var cachedEntity))
 			{
-				result = (T) cachedEntity;
+				return (T) cachedEntity;
 			}
-			else
-			{
-				result.EntityLoaded(this);
-			}
+
+			var result = _database.GetWithChildren<T>(anId);
+			result.EntityLoaded(this);
 
 			return result;
 		}
@@ -93,6 +90,7 @@ namespace TalnoVo.Smart.Core.Data
 					entityToSave.BeforeSave();
 				}
 
+				var entitiesToRemove = entitiesToSave.Where(e => e.State == EntityState.Deleted).ToArray();
 				// All inserts, updates and deletes run in one transaction, so a failure leaves
 				// none of them applied.
 				_database.RunInTransaction(() =>
@@ -107,13 +105,9 @@ namespace TalnoVo.Smart.Core.Data
 						_database.InsertOrReplaceWithChildren(modifiedEntityToSave);
 					}
 
-					foreach (var entityToRemove in entitiesToSave.Where(e => e.State == EntityState.Deleted))
+					foreach (var entityToRemove in entitiesToRemove)
 					{
 						_database.Delete(entityToRemove);
-						// A deleted entity leaves the map and loses its unit of work; saved
-						// entities are told afterwards.
-						_entityMap.Remove(entityToRemove.Id);
-						entityToRemove.UnitOfWork = null;
 					}
 
 					foreach (var savedEntity in entitiesToSave)
@@ -121,6 +115,14 @@ namespace TalnoVo.Smart.Core.Data
 						savedEntity.EntitySaved();
 					}
 				});
+
+				// Only once the transaction is committed does a deleted entity leave the map and
+				// lose its unit of work.
+				foreach (var entityToRemove in entitiesToRemove)
+				{
+					_entityMap.Remove(entityToRemove.Id);
+					entityToRemove.UnitOfWork = null;
+				}
 			}
 		}
 

@@ -1118,7 +1118,8 @@ namespace TalnoVo.Smart.Core.Data
 
         /// <summary>
         /// Each field change is recorded for the later pass at save time, and the immediate
-        /// propagations for that field run right away against the bound project.
+        /// propagations for that field run right away against the bound project; with no project
+        /// bound, they don't run.
         /// </summary>
         internal void RegisterFieldChange(int aFieldId, EntityForSmart anEntity)
         {
@@ -1127,7 +1128,8 @@ namespace TalnoVo.Smart.Core.Data
                 return;
             }
             _dataPropagationEngine.RegisterFieldChange(aFieldId);
-            _dataPropagationEngine.RunImmediatePropagationsOnDataChange(this, ProjectIdForDataPropagation, aFieldId, anEntity);
+            if (ProjectIdForDataPropagation != 0)
+                _dataPropagationEngine.RunImmediatePropagationsOnDataChange(this, ProjectIdForDataPropagation, aFieldId, anEntity);
         }
 
         /// <summary>

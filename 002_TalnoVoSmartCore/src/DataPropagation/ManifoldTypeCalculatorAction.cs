@@ -7,6 +7,7 @@ namespace TalnoVo.Smart.Core.DataPropagation
 	/// <summary>
 	/// Copies the project-wide manifold type onto manifolds whose type is set to automatic.
 	/// </summary>
+	[Preserve]
 	class ManifoldTypeCalculatorAction : IDataPropagator
 	{
 		private HashSet<int> _triggerFieldIds;

@@ -56,6 +56,9 @@ namespace TalnoVo.Smart.Core.DataPropagation
         public static void CalculateForSingleRoom(UnitOfWorkForSmart aUnitOfWork, Room aRoom, int aProjectId)
         {
             var roomType = DataManager.GetBufferedRoomTypesForRoom(aUnitOfWork, aProjectId, aRoom.RoomTypeId);
+            // A room whose type is not among the project's buffered types keeps its values.
+            if (roomType == null)
+                return;
             aRoom.RoomTypeDefinitionKey = roomType.RoomTypeDefinitionKey;
             if (!roomType.IsOther)
             {

@@ -40,13 +40,9 @@ namespace TalnoVo.Smart.Core.MainModule
             return assembly.GetManifestResourceStream(matchingResourceNames.Single());
         }
 
-        /// <summary>
-        /// The resource stream is not disposed here, only the MemoryStream.
-        /// </summary>
         public static byte[] GetEmbeddedResourceBytes(string resourceFileName, Assembly assembly = null)
         {
-            var stream = GetEmbeddedResourceStream(resourceFileName, assembly);
-
+            using (var stream = GetEmbeddedResourceStream(resourceFileName, assembly))
             using (MemoryStream ms = new MemoryStream())
             {
                 stream.CopyTo(ms);
