@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -276,11 +277,17 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
-        /// <summary>The list's rows, made from its items as Android's list makes them.</summary>
+        private static readonly ConditionalWeakTable<ListView, List<Cell>> ListRows = new ConditionalWeakTable<ListView, List<Cell>>();
+
+        /// <summary>The list's rows, made from its items as Android's list makes them; a row stays while its item does.</summary>
         public static List<Cell> Rows(ListView aList)
         {
             var items = ((ITemplatedItemsView<Cell>)aList).TemplatedItems;
-            return Enumerable.Range(0, items.Count).Select(i => items[i]).ToList();
+            var kept = ListRows.GetOrCreateValue(aList);
+            var rows = Enumerable.Range(0, items.Count).Select(i => i < kept.Count && kept[i].BindingContext == items.ListProxy[i] ? kept[i] : items[i]).ToList();
+            kept.Clear();
+            kept.AddRange(rows);
+            return rows;
         }
 
         /// <summary>As Android's list does: each row's view is set up and laid out across the list, at the row's height.</summary>

@@ -17,7 +17,7 @@ namespace AndroidHost
 {
     public class Phone
     {
-        public const string Help = "commands (ID#N names the N-th of several; a type name such as Switch#2 works too): screen | tap ID-or-text | type ID-or-text TEXT | pick ID-or-text OPTION | row LIST-ID N | menu | open MENU-ENTRY | back | answer BUTTON | wait SECONDS | gesture ID Tapped|LongPressed|Panning|Panned|Pinching|Pinched|Swiped [X Y [DX DY | SCALE]] | png FOLDER | quit";
+        public const string Help = "commands (ID#N names the N-th of several; a type name such as Switch#2 works too): screen | tap ID-or-text | type ID-or-text TEXT | pick ID-or-text OPTION | row LIST-ID N | menu | open MENU-ENTRY | back | answer BUTTON | wait SECONDS | gesture ID Tapped|LongPressed|Panning|Panned|Pinching|Pinched|Swiped|Down|Up [X Y [DX DY | SCALE]] | png FOLDER | quit";
 
         private readonly List<string> _events = new List<string>();
         private MainActivity _activity;
@@ -375,6 +375,10 @@ namespace AndroidHost
                     break;
                 case "Swiped":
                     args = new MR.Gestures.SwipeEventArgs { Center = center };
+                    break;
+                case "Down":
+                case "Up":
+                    args = new MR.Gestures.DownUpEventArgs { Center = center };
                     break;
                 default:
                     args = new MR.Gestures.TapEventArgs { Center = center };

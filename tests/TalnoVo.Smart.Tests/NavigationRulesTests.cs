@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using TalnoVo.Smart.Core.MainModule;
 using TalnoVo.Smart.NorneNor;
+using TalnoVo.Smart.NorneNor.Flavoring;
 using TalnoVo.Smart.NorneNor.GeneralPage;
 using TalnoVo.Smart.NorneNor.MainPage;
 using TalnoVo.Smart.NorneNor.ProjectPage;
@@ -75,6 +77,19 @@ namespace TalnoVo.Smart.Tests
             Assert.Equal(2, MainPageView.ChooseDefaultPacket(packets, new CultureInfo("de-AT")));
             Assert.Equal(4, MainPageView.ChooseDefaultPacket(packets, new CultureInfo("fr-FR")));
             Assert.Equal(1, MainPageView.ChooseDefaultPacket(new[] { packets[0] }, new CultureInfo("fr-FR")));
+
+            // A packet's value keeps the equals signs of its query.
+            Assert.Equal("https://help.example.com/?lang=en&page=1", new PacketResources().PacketHelpUri);
+        }
+
+        private class PacketResources : AbstractFlavorResourceProvider
+        {
+            public override string GetString(string aResourceName) => null;
+
+            protected override IReadOnlyCollection<string> GetStringArray(string aResourceName) => aResourceName != "available_packets" ? new string[0] : new[]
+            {
+                "code=1|name=English|lang=en-GB|contact=help@example.com|help_uri=https://help.example.com/?lang=en&page=1|partner_email=partner@example.com"
+            };
         }
     }
 }

@@ -97,8 +97,15 @@ namespace TalnoVo.Smart.Tests
             _app.DrawRoomAndManifold();
             Assert.Contains("ManifoldView \"RSFirst Floor01\"", _app.Phone.Screen());
 
-            // A larger marker scale draws the room larger; zoom all brings the panned plan back.
-            Do("tap ChangeScaleCommand", "gesture StoreyImageViewControl Panning 300 500 150 90", "gesture StoreyImageViewControl Panned 450 590");
+            // A manifold made after another one's deletion takes a name that no remaining one has.
+            Do("gesture StoreyImageViewControl Tapped 300 100", "tap SelectToolCommandDelete", "gesture StoreyImageViewControl Tapped 200 320",
+                "tap SelectToolCommandManifold", "gesture StoreyImageViewControl Tapped 200 320");
+            Assert.Equal(new[] { "RSFirst Floor02", "RSFirst Floor03" }, _app.Database().GetAllManifolds().Select(m => m.Name).OrderBy(n => n));
+
+            // A larger marker scale draws the room larger; a pinch ends the drag of the room, so the next pan moves
+            // the view, and zoom all brings the panned plan back.
+            Do("tap ChangeScaleCommand", "gesture StoreyImageViewControl Panning 100 200", "gesture StoreyImageViewControl Pinching 100 200",
+                "gesture StoreyImageViewControl Pinched 100 200", "gesture StoreyImageViewControl Panning 300 500 150 90", "gesture StoreyImageViewControl Panned 450 590");
             Assert.Equal(1.5, _app.Phone.Elements().OfType<RoomView>().Single().Scale);
             var plan = (StoreyImageViewControlViewModel)_app.Phone.Find("StoreyImageViewControl").BindingContext;
             Assert.NotEqual(0, plan.ViewportTranslationX);
@@ -113,6 +120,26 @@ namespace TalnoVo.Smart.Tests
             Do("tap SelectToolCommandDelete", "gesture StoreyImageViewControl Tapped 100 200", "answer OK");
             Assert.DoesNotContain("RoomView", _app.Phone.Screen());
             Assert.Empty(_app.Database().GetAllRooms());
+
+            // The plan's views follow its items when they are cleared or replaced, not while the behaviour is
+            // detached, and leave with the items when the plan gets another context.
+            var layout = (MR.Gestures.AbsoluteLayout)_app.Phone.Find("StoreyImageViewControl");
+            var behavior = layout.Behaviors.OfType<ViewportBehavior>().Single();
+            plan = (StoreyImageViewControlViewModel)layout.BindingContext;
+            var items = plan.VisualItems.ToList();
+            plan.VisualItems.Clear();
+            Assert.Empty(layout.Children);
+            plan.VisualItems.Add(items[0]);
+            plan.VisualItems[0] = items[1];
+            Assert.Equal(items[1].DataItemId, Assert.Single(layout.Children.OfType<NorneNor.CustomControls.StoreyImageView.VisualItemView>()).ID);
+            layout.Behaviors.Remove(behavior);
+            plan.VisualItems.Add(items[0]);
+            Assert.Single(layout.Children);
+            layout.Behaviors.Add(behavior);
+            plan.VisualItems.Add(items[2]);
+            Assert.Equal(2, layout.Children.Count);
+            layout.BindingContext = new object();
+            Assert.Empty(layout.Children);
         }
 
         [Fact]
@@ -197,7 +224,8 @@ namespace TalnoVo.Smart.Tests
             Assert.Contains("Software version: 1.0", screen);
             Do("answer OK");
 
-            screen = Do("open SYSTEM LICENSE AGREEMENT");
+            // A touch on the last entry, below the logo (42) and the entries above it, opens it.
+            screen = Do("menu", "gesture MenuItems Down 20 170", "gesture MenuItems Up 20 170");
             Assert.IsType<HtmlViewerView>(_app.Page);
             Assert.Contains("web [Browser] file:///android_asset/license.html", screen);
         }
@@ -217,6 +245,16 @@ namespace TalnoVo.Smart.Tests
             var settings = ApplicationManagerSingleton.Current.DebugSettingsValue;
             Assert.Equal(("Local", true), (settings.ServerType, settings.ShowOriginalException));
             Assert.IsType<StartPageView>(_app.Page);
+
+            // Opened again and accepted as it shows, the settings stay.
+            foreach (var tap in Enumerable.Range(0, 5))
+            {
+                _app.Phone.Tap(_app.Phone.Find("OpenDebugFormCommand"));
+            }
+
+            Assert.True(_app.Phone.PumpUntil(() => _app.Page is DebugSettingsPageView));
+            Do("tap AcceptValuesAndCloseWindowCommand");
+            Assert.True(settings.ShowServerVersion);
 
             // The menu shows the release of the server that answered last.
             _app.NewProject();

@@ -345,6 +345,7 @@ namespace TalnoVo.Smart.NorneNor.DebugSettingsPage
 			// never starts unselected.
 			SelectedServerIndex = index >= 0 ? index : 0;
             ShowOriginalExceptionIsOn = ApplicationManager.DebugSettingsValue.ShowOriginalException;
+			ShowServerVersion = ApplicationManager.DebugSettingsValue.ShowServerVersion;
 			// IndexOf gives -1 when the current culture is not one of the listed codes; the accept
 			// command then leaves the culture unchanged.
 			SelectedLocaleIndex = LocaleItemsSource.IndexOf(LocalizeUtils.CurrentCultureInfo.Name);
@@ -355,10 +356,6 @@ namespace TalnoVo.Smart.NorneNor.DebugSettingsPage
 		}
 		
 
-		/// <summary>
-		/// Not loaded by ReloadValues, so it always starts as false and accepting saves false
-		/// unless the tester switches it on.
-		/// </summary>
 		public bool ShowServerVersion
 		{
 			get { return _showServerVersion; }

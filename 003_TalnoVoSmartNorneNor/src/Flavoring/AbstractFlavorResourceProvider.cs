@@ -96,10 +96,10 @@ namespace TalnoVo.Smart.NorneNor.Flavoring
         private IReadOnlyCollection<Packet> LoadPacketsData()
         {
             // Each line looks like "code=1|name=X|...". A key with no '=' maps to an empty string,
-            // and a repeated key makes ToDictionary throw.
+            // a value keeps any further '=', and a repeated key makes ToDictionary throw.
             return this.GetStringArray("available_packets")
                 .Select(line => line.Split('|'))
-                .Select(arr => arr.Select(e => e.Split('=')))
+                .Select(arr => arr.Select(e => e.Split(new[] { '=' }, 2)))
                 .Select(arr => arr.ToDictionary(e => e[0], e => e.Length > 1 ? e[1] : string.Empty))
                 .Select(d => new Packet(
                     code: ParseToInt(GetValue(d,"code")),

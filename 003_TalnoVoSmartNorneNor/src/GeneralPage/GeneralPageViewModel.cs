@@ -144,7 +144,9 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
         {
             return CheckEntriesAreValid(
                 _projectNameEntryViewModel,
-                _clientEmailEntryViewModel
+                _clientEmailEntryViewModel,
+                _additionalEmail1,
+                _additionalEmail2
             );
         }
 

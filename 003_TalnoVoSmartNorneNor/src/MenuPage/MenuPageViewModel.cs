@@ -407,7 +407,7 @@ namespace TalnoVo.Smart.NorneNor.MenuPage
 				HideMenuFunc.Invoke();
 			}
 			else if (_clickedDownX == arg.Center.X && _clickedDownY == arg.Center.Y
-				 && arg.Center.X < MenuWidth && arg.Center.Y > MenuPadding.Top && arg.Center.Y < MenuPadding.Top + MenuItems.Sum(m => m.ControlHeight))
+				 && arg.Center.X < MenuWidth && arg.Center.Y > MenuPadding.Top && arg.Center.Y < MenuPadding.Top + _logoHeight + MenuItems.Sum(m => m.ControlHeight))
 			{
 				IMenuItemViewModel selItem = null;
 				// Converts the tap into a position below the padding and the logo, then subtracts

@@ -147,7 +147,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectListPage
 
         protected override INavigationData GetNextPage()
         {
-            return new NavigationData(typeof(ProjectListPageViewModel));
+            return new NavigationData(typeof(ProjectListPageView));
         }
 
         public override bool ShowGoNextButton => false;

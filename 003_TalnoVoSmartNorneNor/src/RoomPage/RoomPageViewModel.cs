@@ -348,10 +348,11 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
             get => _availableSpacingUnit;
             set
             {
-                // The unit is written into the project's GeneralSettings, not into the room, so it
-                // applies to every room of the project. This setter requires GeneralSettings to be
-                // non-null.
-                GeneralSettings.PipeSpacingUnit = _availableSpacingUnit = value;
+                // The unit is written into the project's GeneralSettings, if any, not into the room,
+                // so it applies to every room of the project.
+                _availableSpacingUnit = value;
+                if (GeneralSettings != null)
+                    GeneralSettings.PipeSpacingUnit = value;
 
                 if (_availableSpacingModel != null)
                 {
@@ -373,9 +374,9 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
                     Room.IsPipeSpacingAuto = value;
                     if (Room.IsPipeSpacingAuto)
                     {
-                        // Switching to auto copies the project default spacing into the room. The
-                        // selected names and unit are then rebuilt from it.
-                        Room.PipeSpacing = GeneralSettings.PipeSpacing;
+                        // Switching to auto copies the project default spacing, if any, into the
+                        // room. The selected names and unit are then rebuilt from it.
+                        Room.PipeSpacing = GeneralSettings?.PipeSpacing ?? Room.PipeSpacing;
                         SetPipeSpacings();
                         OnDataPropertyChanged();
                     }
@@ -393,7 +394,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
                 AvailableSpacingModel.Values = _availableSpacingValues;
                 // Auto is not stored independently here. It is derived from whether the room's
                 // spacing equals the project default.
-                AvailableSpacingIsAuto = Room.PipeSpacing == GeneralSettings.PipeSpacing;
+                AvailableSpacingIsAuto = Room.PipeSpacing == GeneralSettings?.PipeSpacing;
                 OnPropertyChanged(nameof(AvailableSpacingModel));
             }
         }
@@ -466,6 +467,8 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
             {
                 _storeyViewHeaderHeight = value;
                 OnPropertyChanged(nameof(StoreyViewHeaderHeight));
+                OnPropertyChanged(nameof(StoreyViewHeight));
+                OnPropertyChanged(nameof(StoreyHiddenYPosition));
             }
         }
 

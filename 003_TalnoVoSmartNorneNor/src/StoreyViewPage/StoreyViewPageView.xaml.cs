@@ -19,12 +19,12 @@ namespace TalnoVo.Smart.NorneNor.StoreyViewPage
             {
                 InitializeComponent();
 
-                // ObjectID.Value throws if ObjectID is null; the catch then leaves the page
-                // without a view model.
+                // ObjectID.Value throws if ObjectID is null; the catch passes that on to the opener.
                 CreateAndBindPageViewModel(aNavigationData.ObjectID.Value, null);
             }
             catch (Exception)
             {
+                throw;
             }
         }
 

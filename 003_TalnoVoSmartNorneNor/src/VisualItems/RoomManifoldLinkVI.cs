@@ -117,8 +117,8 @@ namespace TalnoVo.Smart.NorneNor.VisualItems
             WorldPosition = new Point((Room.X + Manifold.X) / 2, (Room.Y + Manifold.Y) / 2);
             WorldWidth = Math.Abs(Manifold.X - Room.X);
             WorldHeight = Math.Abs(Manifold.Y - Room.Y);
-            // True when the line runs the other way across the box; with the room at the origin
-            // and the manifold at (10,4), it is false.
+            // True when the line runs from bottom left to top right across the box; world Y grows
+            // upward, so with the room at the origin and the manifold at (10,4) it is true.
             IsReverseDiagonal = Manifold.X < Room.X ^ Manifold.Y > Room.Y;
         }
     }

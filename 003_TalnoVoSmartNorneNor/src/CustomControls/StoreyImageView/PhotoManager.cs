@@ -126,21 +126,23 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             
         }
         /// <summary>
-        /// Returns null for a null file or null stream; otherwise reads the stream, then a second
-        /// GetStream call follows the null check.
+        /// Returns null for a null file or null stream; otherwise reads the stream and closes it.
         /// </summary>
         private static MediaFileData ToMediaFileData(MediaFile aMediaFile)
         {
-            if (aMediaFile?.GetStream() != null)
+            using (var stream = aMediaFile?.GetStream())
             {
-                var bytes = aMediaFile.GetStream().ToByteArray();
-                // On iOS the bytes are passed through RotateImageIfNeeded before being wrapped.
-                if (Device.RuntimePlatform == Device.iOS)
+                if (stream != null)
                 {
-                    bytes = ApplicationManagerSingleton.Current.DependencyServiceProvider.Get<IGraphicsProvider>()
-                        .RotateImageIfNeeded(bytes);
+                    var bytes = stream.ToByteArray();
+                    // On iOS the bytes are passed through RotateImageIfNeeded before being wrapped.
+                    if (Device.RuntimePlatform == Device.iOS)
+                    {
+                        bytes = ApplicationManagerSingleton.Current.DependencyServiceProvider.Get<IGraphicsProvider>()
+                            .RotateImageIfNeeded(bytes);
+                    }
+                    return new MediaFileData(aMediaFile.Path, bytes);
                 }
-                return new MediaFileData(aMediaFile.Path, bytes);
             }
             return null;
         }

@@ -207,9 +207,10 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
                         lock (_eventSync)
                         {
                             // Scaling is set unconditionally, so a pinch that starts during a pan
-                            // takes over. The pending Panned and Swiped events then no longer
-                            // match Moving and are dropped.
+                            // takes over and ends its panning state. The pending Panned and Swiped
+                            // events then no longer match Moving and are dropped.
                             CurrentAction = UserActionKind.Scaling;
+                            PanningState = null;
                             OnPinching(pea);
                         }
                     }
@@ -504,9 +505,11 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 
             var viewInfo = this;
 
-            // The manifold id is derived from the number of manifold items currently shown. After
-            // a deletion it can match an id already in use.
+            // The manifold number follows the number of manifold items currently shown; after a
+            // deletion, a number that a remaining manifold's name still carries is skipped.
             var id = VisualItems.OfType<ManifoldVI>().Count() + 1;
+            while (VisualItems.OfType<ManifoldVI>().Any(m => m.Name == MainModule.StoreyManager.ManifoldSymbolPrefix + string.Format("{0}{1:D2}", _storey.Name, id)))
+                id++;
             var newManifold = MainModule.DataManager.CreateManifold(DataSource, _storey, id, aWorldPoint.X,
                 aWorldPoint.Y);
 

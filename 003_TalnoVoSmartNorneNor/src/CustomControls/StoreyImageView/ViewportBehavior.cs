@@ -29,7 +29,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 
 		/// <summary>
 		/// Runs before the new value is stored, so VisualItems is still the old collection here and
-		/// its handler can be detached before the swap.
+		/// its handler and views can be removed before the swap.
 		/// </summary>
 		protected override void OnPropertyChanging(string propertyName = null)
 		{
@@ -37,12 +37,13 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 			if (propertyName == nameof(VisualItems) && VisualItems != null)
 			{
 				VisualItems.CollectionChanged -= VisualItemCollectionOnCollectionChanged;
+				_layoutControl.Children.Clear();
 			}
 		}
 
 		/// <summary>
-		/// Views of the previous collection are not removed here; a new collection adds its items
-		/// next to any children already in the layout.
+		/// The views of the previous collection are gone by now; the new collection's items are
+		/// added in its order.
 		/// </summary>
 		protected override void OnPropertyChanged(string propertyName = null)
 		{
@@ -94,6 +95,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 
 					break;
 				case NotifyCollectionChangedAction.Remove:
+				case NotifyCollectionChangedAction.Replace:
 					foreach (var visualItem in aNotifyCollectionChangedEventArgs.OldItems.OfType<IVisualItem>())
 					{
 						// Views are found by ID matching DataItemId; with duplicate IDs only the
@@ -105,15 +107,21 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 						}
 					}
 
-					break;
-				// Replace and Reset leave the views as they are, so a cleared or replaced
-				// collection keeps stale views on screen.
-				case NotifyCollectionChangedAction.Replace:
+					// A replaced item's view gives way to one of the new item.
+					if (collectionAction == NotifyCollectionChangedAction.Replace)
+						goto case NotifyCollectionChangedAction.Add;
 					break;
 				case NotifyCollectionChangedAction.Move:
 					// ignore, currently not applicable logically
 					break;
 				case NotifyCollectionChangedAction.Reset:
+					// A cleared collection takes all views with it.
+					_layoutControl.Children.Clear();
+					foreach (var visualItem in VisualItems)
+					{
+						AddVisualItem(visualItem);
+					}
+
 					break;
 				default:
 					// Thrown only for an action value outside the enum.
@@ -123,12 +131,14 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 
 		/// <summary>
 		/// The behavior's own BindingContext is not inherited from the layout, so it is copied on
-		/// every change of the layout's context.
+		/// every change of the layout's context. Attached again, it follows its collection again.
 		/// </summary>
 		protected override void OnAttachedTo(AbsoluteLayout aControl)
 		{
 			_layoutControl = aControl;
 			_layoutControl.BindingContextChanged += OnBindingContextChanged;
+			if (VisualItems != null)
+				VisualItems.CollectionChanged += VisualItemCollectionOnCollectionChanged;
 		}
 
 		private void OnBindingContextChanged(object sender, EventArgs e)
@@ -146,8 +156,9 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 
 		protected override void OnDetachingFrom(AbsoluteLayout aControl)
 		{
-			// Cleared before unsubscribing; a collection change arriving after detach would hit a
-			// null layout.
+			// The collection's handler goes first, so no change reaches the cleared layout.
+			if (VisualItems != null)
+				VisualItems.CollectionChanged -= VisualItemCollectionOnCollectionChanged;
 			_layoutControl = null;
 			aControl.BindingContextChanged -= OnBindingContextChanged;
 		}
