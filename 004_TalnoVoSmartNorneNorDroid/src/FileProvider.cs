@@ -82,8 +82,7 @@ namespace TalnoVo.Smart.NorneNor_Droid
         }
 
         /// <summary>
-        /// Every failure, including a bad path, is rethrown as the same generic exception; the
-        /// callback argument is never invoked.
+        /// Every failure, including a bad path, is handed to the callback.
         /// </summary>
         public void OpenPdfFile(string aFileName, Action<Exception> anOnNoPdfAppException)
         {
@@ -110,9 +109,9 @@ namespace TalnoVo.Smart.NorneNor_Droid
 
                 ContextProvider.CurrentContext.StartActivity(intent);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                throw new Exception("No Application Available to View PDF");
+                anOnNoPdfAppException(e);
             }
         }
     }

@@ -47,7 +47,7 @@ namespace TalnoVo.Smart.NorneNor_Droid
 
         /// <summary>
         /// Rotation enlarges the bitmap to fit the turned image: a 400x300 image at 90 degrees
-        /// becomes 300x400. The decoded original is not disposed here.
+        /// becomes 300x400.
         /// </summary>
         public byte[] RotateImage(byte[] anImageData, float anAngle)
         {
@@ -55,7 +55,7 @@ namespace TalnoVo.Smart.NorneNor_Droid
             {
                 var matrix = new Matrix();
                 matrix.PostRotate(anAngle);
-                var originalImage = BitmapFactory.DecodeStream(ms);
+                using (var originalImage = BitmapFactory.DecodeStream(ms))
                 using (var scaledBitmap = Bitmap.CreateBitmap(originalImage, 0, 0, originalImage.Width, originalImage.Height, matrix, true))
                 {
                     using (var outputImage = new MemoryStream())

@@ -31,8 +31,15 @@ namespace TalnoVo.Smart.NorneNor_Droid
             base.OnCreate(bundle);
 
             // Uses only the language code, so "de_CH" yields the neutral "de" culture for all new
-            // threads.
-            var ci = CultureInfo.GetCultureInfo(Locale.Default.Language);
+            // threads; a code that .NET does not know leaves the cultures as they are.
+            CultureInfo ci = null;
+            try
+            {
+                ci = CultureInfo.GetCultureInfo(Locale.Default.Language);
+            }
+            catch (CultureNotFoundException)
+            {
+            }
             if (ci != null)
             {
                 CultureInfo.DefaultThreadCurrentCulture = ci;
