@@ -234,25 +234,24 @@ namespace TalnoVo.Smart.Tests
         public void DebugSettingsOpenAfterFiveTapsAndAreKept()
         {
             _app.StartRegistered();
-            foreach (var tap in Enumerable.Range(0, 5))
+            void OpenDebugPage()
             {
-                _app.Phone.Tap(_app.Phone.Find("OpenDebugFormCommand"));
+                foreach (var tap in Enumerable.Range(0, 5))
+                {
+                    _app.Phone.Tap(_app.Phone.Find("OpenDebugFormCommand"));
+                }
+
+                Assert.True(_app.Phone.PumpUntil(() => _app.Page is DebugSettingsPageView));
             }
 
-            Assert.True(_app.Phone.PumpUntil(() => _app.Page is DebugSettingsPageView));
-
+            OpenDebugPage();
             Do("pick SelectedServerIndex Local", "tap ShowOriginalExceptionIsOn", "tap ShowServerVersion", "tap AcceptValuesAndCloseWindowCommand");
             var settings = ApplicationManagerSingleton.Current.DebugSettingsValue;
             Assert.Equal(("Local", true), (settings.ServerType, settings.ShowOriginalException));
             Assert.IsType<StartPageView>(_app.Page);
 
             // Opened again and accepted as it shows, the settings stay.
-            foreach (var tap in Enumerable.Range(0, 5))
-            {
-                _app.Phone.Tap(_app.Phone.Find("OpenDebugFormCommand"));
-            }
-
-            Assert.True(_app.Phone.PumpUntil(() => _app.Page is DebugSettingsPageView));
+            OpenDebugPage();
             Do("tap AcceptValuesAndCloseWindowCommand");
             Assert.True(settings.ShowServerVersion);
 
