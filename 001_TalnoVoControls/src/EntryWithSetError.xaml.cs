@@ -69,8 +69,8 @@ namespace TalnoVo.Controls
         {
             // FontFamily only reaches the entry on a change, so the null default leaves the
             // entry's own font.
-            var theThis = (EntryWithSetError)aBindable;
-            theThis.TextEntry.FontFamily = (string)aNewValue;
+            var theControl = (EntryWithSetError)aBindable;
+            theControl.TextEntry.FontFamily = (string)aNewValue;
         }
 
         /// <summary>
@@ -184,14 +184,14 @@ namespace TalnoVo.Controls
         private static void IsValidPropertyChanged(BindableObject aBindable, object aOldvalue, object aNewvalue)
         {
             var theIsValid = (bool)aNewvalue;
-            var theThis = (EntryWithSetError)aBindable;
+            var theControl = (EntryWithSetError)aBindable;
 
             // TextEntry is null if a change arrives before InitializeComponent has assigned the
             // named field.
-            if (theThis.TextEntry != null)
+            if (theControl.TextEntry != null)
             {
-                theThis.TextEntry.TextColor = theIsValid ? theThis.NormalTextColor : theThis.ErrorTextColor;
-                theThis.TextEntry.PlaceholderColor = theThis.PlaceHolderTextColor;
+                theControl.TextEntry.TextColor = theIsValid ? theControl.NormalTextColor : theControl.ErrorTextColor;
+                theControl.TextEntry.PlaceholderColor = theControl.PlaceHolderTextColor;
             }
         }
         

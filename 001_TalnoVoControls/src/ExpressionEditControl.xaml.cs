@@ -112,7 +112,7 @@ namespace TalnoVo.Controls
         public static readonly BindableProperty ValidationErrorLabelHeightProperty = BindableProperty.Create(
             propertyName: nameof(ValidationErrorLabelHeight),
             returnType: typeof(double),
-            declaringType: typeof(EntryWithSetError),
+            declaringType: typeof(ExpressionEditControl),
             defaultValue: 1.0,
             defaultBindingMode: BindingMode.OneWayToSource);
 
@@ -129,7 +129,7 @@ namespace TalnoVo.Controls
         public static readonly BindableProperty AutoSelectOnFocusProperty = BindableProperty.Create(
             propertyName: nameof(AutoSelectOnFocus),
             returnType: typeof(bool),
-            declaringType: typeof(NumericEntry),
+            declaringType: typeof(ExpressionEditControl),
             defaultValue: true,
             defaultBindingMode: BindingMode.TwoWay);
 

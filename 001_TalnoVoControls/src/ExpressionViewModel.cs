@@ -106,7 +106,7 @@ namespace TalnoVo.Controls
         public ICommand UnitChanged => _unitChanged ?? (_unitChanged = new Command(() => { }));
 
         // View Part.
-        private const double DefaulTolerance = 0.00001;
+        private const double DefaultTolerance = 0.00001;
         public string ValueAsText
         {
             // While editing, the real text is always shown, so the special auto caption never
@@ -148,7 +148,7 @@ namespace TalnoVo.Controls
             {
                 // Values within 0.00001 of the current one change nothing and raise no
                 // notification.
-                if (ExpressionSimple.Value.EqualsWithEpsilonTo(value, DefaulTolerance))
+                if (ExpressionSimple.Value.EqualsWithEpsilonTo(value, DefaultTolerance))
                 {
                     return;
                 }
@@ -156,26 +156,26 @@ namespace TalnoVo.Controls
                 var lNewValue = value;
 
                 // Clamps to the model range, e.g. range 0..10 turns 12 into 10 and -3 into 0.
-                if (value.CompareWithEpsilonTo(ExpressionSimple.ValueRangeFrom, DefaulTolerance) == -1)
+                if (value.CompareWithEpsilonTo(ExpressionSimple.ValueRangeFrom, DefaultTolerance) == -1)
                 {
                     lNewValue = ExpressionSimple.ValueRangeFrom;
                 }
 
-                if (value.CompareWithEpsilonTo(ExpressionSimple.ValueRangeTo, DefaulTolerance) == 1)
+                if (value.CompareWithEpsilonTo(ExpressionSimple.ValueRangeTo, DefaultTolerance) == 1)
                 {
                     lNewValue = ExpressionSimple.ValueRangeTo;
                 }
 
                 // The clamped value can equal the stored one. Notifying anyway makes the view
                 // replace the out-of-range text the user typed.
-                if (ExpressionSimple.Value.EqualsWithEpsilonTo(lNewValue, DefaulTolerance))
+                if (ExpressionSimple.Value.EqualsWithEpsilonTo(lNewValue, DefaultTolerance))
                 {
                     ((IPropertyChangedForcable)this).ForceValuePropertyChanged();
                     return;
                 }
 
                 // Only a value matching ValueAuto within tolerance keeps auto mode on.
-                if (!lNewValue.EqualsWithEpsilonTo(ExpressionSimple.ValueAuto, DefaulTolerance))
+                if (!lNewValue.EqualsWithEpsilonTo(ExpressionSimple.ValueAuto, DefaultTolerance))
                 {
                     IsAuto = false;
                 }

@@ -88,15 +88,15 @@ namespace TalnoVo.Controls.Behaviors
             string entryTextValue = StringHelper.ReplaceDecimalSeparatorWithDifferentCulture(this.ExpressionViewModel.ValueAsText, CurrentCulture);
             entryTextValue = entryTextValue ?? this.ExpressionViewModel.Value.ToString(aTextFormat, CurrentCulture);
 
-            double formatedEntryTextValue;
+            double formattedEntryTextValue;
             // A parse succeeds only with a non-empty format and parsable text; otherwise the text
             // reverts to the stored Value and any invalid input is discarded.
             if (!String.IsNullOrEmpty(aTextFormat) && !String.IsNullOrEmpty(entryTextValue)
-                    && Double.TryParse(entryTextValue, NumberStyles.Float, CurrentCulture, out formatedEntryTextValue))
+                    && Double.TryParse(entryTextValue, NumberStyles.Float, CurrentCulture, out formattedEntryTextValue))
             {
                 // Text is set before Value so both reflect the same parsed number.
-                this.ExpressionViewModel.ValueAsText = formatedEntryTextValue.ToString(aTextFormat, CurrentCulture);
-                this.ExpressionViewModel.Value = formatedEntryTextValue;
+                this.ExpressionViewModel.ValueAsText = formattedEntryTextValue.ToString(aTextFormat, CurrentCulture);
+                this.ExpressionViewModel.Value = formattedEntryTextValue;
             }
             else
             {

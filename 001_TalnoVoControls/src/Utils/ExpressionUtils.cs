@@ -11,8 +11,7 @@ namespace TalnoVo.Controls.Utils
                 ? Math.Abs(anExpression.SignificantDigitCount)
                 : anExpression.SignificantDigitCount;
 
-            var lFormat = $"N{lDigitCount}";
-            return lFormat;
+            return $"N{lDigitCount}";
         }
     }
 }

@@ -15,7 +15,7 @@ namespace TalnoVo.Controls.Utils
       #region Extension methods for working with strings and chars
 
       /// <summary>
-      /// Join an enumerable collection of strings using the separator string as a seaparator.
+      /// Join an enumerable collection of strings using the separator string as a separator.
       /// </summary>
       /// <param name="aStrings">Input string collection.</param>
       /// <param name="aSeparator">Separator string.</param>
@@ -40,7 +40,7 @@ namespace TalnoVo.Controls.Utils
       }
 
       /// <summary>
-      /// Join an enumerable collection of chars using the separator string as a seaparator.
+      /// Join an enumerable collection of chars using the separator string as a separator.
       /// </summary>
       /// <param name="aStrings">Input char collection.</param>
       /// <param name="aSeparator">Separator string.</param>
@@ -50,7 +50,7 @@ namespace TalnoVo.Controls.Utils
       }
 
       /// <summary>
-      /// Join an enumerable collection of ints using the separator string as a seaparator.
+      /// Join an enumerable collection of ints using the separator string as a separator.
       /// </summary>
       /// <param name="anInts">Input int collection.</param>
       /// <param name="aSeparator">Separator string.</param>
@@ -417,13 +417,13 @@ namespace TalnoVo.Controls.Utils
       }
 
       /// <summary>
-      /// Returns a value rounded to the nearest integer multiple of anQuantum.
+      /// Returns a value rounded to the nearest integer multiple of aQuantum.
       /// </summary>
-      public static double RoundToQuantum(this double aValue, double anQuantum)
+      public static double RoundToQuantum(this double aValue, double aQuantum)
       {
          // For example 7.3 with quantum 0.5 gives 14.6, then 15, then 7.5. A zero quantum yields
          // NaN.
-         return Math.Round(aValue / anQuantum) * anQuantum;
+         return Math.Round(aValue / aQuantum) * aQuantum;
       }
       #endregion
 
@@ -517,19 +517,19 @@ namespace TalnoVo.Controls.Utils
       /// </summary>
       public static T[][] Split<T>(this T[] anArray, int aMaxChunkLength)
       {
-         var imputLength = anArray.Length;
+         var inputLength = anArray.Length;
          // Ceiling division: 10 items with chunk size 4 give (9 / 4) + 1 = 3 chunks of 4, 4 and 2.
          // A chunk size of zero or less fails with a non-empty array.
-         var resultLength = imputLength > 0 ? (imputLength - 1) / aMaxChunkLength + 1 : 0;
+         var resultLength = inputLength > 0 ? (inputLength - 1) / aMaxChunkLength + 1 : 0;
          var resultArray = new T[resultLength][];
 
          for (int i = 0; i < resultLength; i++)
          {
-            // imputLength counts the items still to copy, so the last chunk takes only what
+            // inputLength counts the items still to copy, so the last chunk takes only what
             // remains.
-            resultArray[i] = new T[imputLength > aMaxChunkLength ? aMaxChunkLength : imputLength];
+            resultArray[i] = new T[inputLength > aMaxChunkLength ? aMaxChunkLength : inputLength];
             Array.Copy(anArray, i * aMaxChunkLength, resultArray[i], 0, resultArray[i].Length);
-            imputLength -= aMaxChunkLength;
+            inputLength -= aMaxChunkLength;
          }
 
          return resultArray;

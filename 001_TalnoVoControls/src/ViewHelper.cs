@@ -53,11 +53,11 @@ namespace TalnoVo.Controls
         public static Point ToScaledPointInViewCoordinates(
             this Point aPoint,
             double aScale,
-            Point anScaleCentre)
+            Point aScaleCentre)
         {
-            var d = aPoint.Offset(-anScaleCentre.X, -anScaleCentre.Y);
+            var d = aPoint.Offset(-aScaleCentre.X, -aScaleCentre.Y);
             var scaled = new Point(d.X * aScale, d.Y * aScale);
-            return scaled.Offset(anScaleCentre.X, anScaleCentre.Y);
+            return scaled.Offset(aScaleCentre.X, aScaleCentre.Y);
         }
 
         /// <summary>
@@ -104,8 +104,7 @@ namespace TalnoVo.Controls
 
             var lScaledViewPoint = new Point(aViewPoint.X - aTranslationX, aViewPoint.Y - aTranslationY).ToScaledPointInViewCoordinates(1.0 / aScale, lAnchorPointInViewCoordinates);
             var lWorldViewPoint = GetWorldOriginInViewCoordinates(aViewWidth, aViewHeight);
-            var lUnscaledWorldPoint = new Point((lScaledViewPoint.X - lWorldViewPoint.X), -1.0 * (lScaledViewPoint.Y - lWorldViewPoint.Y));
-            return lUnscaledWorldPoint;
+            return new Point((lScaledViewPoint.X - lWorldViewPoint.X), -1.0 * (lScaledViewPoint.Y - lWorldViewPoint.Y));
         }
 
         public static Point ToViewPoint(this IViewInfo aViewInfo, Point aWorldPoint)
@@ -136,13 +135,12 @@ namespace TalnoVo.Controls
         {
             var lViewOrigin = new Point(aViewWidth / 2.0, aViewHeight / 2.0);
             // Y is negated because view Y grows downward.
-            var lScaledWordPoint = new Point(aWorldPoint.X + lViewOrigin.X, -1.0 * (aWorldPoint.Y - lViewOrigin.Y))
+            var lScaledWorldPoint = new Point(aWorldPoint.X + lViewOrigin.X, -1.0 * (aWorldPoint.Y - lViewOrigin.Y))
                 .ToScaledPointInViewCoordinates(
                     aScale,
                     GetAnchorPointInViewCoordinates(aViewWidth, aViewHeight, anAnchorX, anAnchorY));
 
-            var lViewPoint = lScaledWordPoint.Offset(aTranslationX, aTranslationY);
-            return lViewPoint;
+            return lScaledWorldPoint.Offset(aTranslationX, aTranslationY);
         }
 
         public static double WorldToViewUnits(double aWorldLength, double aScale)
