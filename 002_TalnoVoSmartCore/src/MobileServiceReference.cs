@@ -52,17 +52,17 @@ namespace TalnoVo.Smart.Core
 					// Any unrecognized or null name falls through to the development backend.
 					switch(ConfigurationName)
 					{
-					case "Gold":
+					case ServerTypes.GOLD:
 						_mobileService = new MobileServiceClient(
 							"https://prod.app-backend.example",
 							new AppKeyHandler("<APP_KEY_GOLD>"));
 						break;
-					case "Test":
+					case ServerTypes.TEST:
 						_mobileService = new MobileServiceClient(
 							"https://staging.app-backend.example",
 							new AppKeyHandler("<APP_KEY_TEST>"));
 						break;
-					case "Head": 
+					case ServerTypes.HEAD:
 						_mobileService = new MobileServiceClient(
 							"https://preview.app-backend.example",
 							new AppKeyHandler("<APP_KEY_PREVIEW>"));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices.ComTypes;
 using TalnoVo.Controls.Utils;
 using TalnoVo.Smart.Core.Data;
 using TalnoVo.Smart.Core.MainModule;
@@ -24,7 +23,7 @@ namespace TalnoVo.Smart.Core.Communication
 		{
 			foreach (var choiceListKind in Enum.GetValues(typeof(ChoiceListKind)).Cast<ChoiceListKind>())
 			{
-				aSqlProjectsDatasource.RemoveAllChoiseListByListKindAndProjectId(anActiveProjectId, choiceListKind);
+				aSqlProjectsDatasource.RemoveAllChoiceListsByListKindAndProjectId(anActiveProjectId, choiceListKind);
 			}
 
 			if (aSqlProjectsDatasource.IsProjectExist(anActiveProjectId))
@@ -181,7 +180,7 @@ namespace TalnoVo.Smart.Core.Communication
 		/// A null list or null Entries stores nothing. Each entry is linked through the Id that
 		/// CreateObject gives the list.
 		/// </summary>
-		private static void AddChoiceListToDb(UnitOfWorkForSmart sqlProjectsDatasource, MobileAppChoiceList choiceList, ChoiceListKind choiceListKind, int projectId, params MobileAppChoiceListEntry[] anAdditionalEntires)
+		private static void AddChoiceListToDb(UnitOfWorkForSmart sqlProjectsDatasource, MobileAppChoiceList choiceList, ChoiceListKind choiceListKind, int projectId, params MobileAppChoiceListEntry[] anAdditionalEntries)
 		{
 			if (choiceList?.Entries != null)
 			{
@@ -192,7 +191,7 @@ namespace TalnoVo.Smart.Core.Communication
 				dbChoiceList.ListId = choiceList.ListId;
 				int choiceListId = dbChoiceList.Id;
 
-				foreach (var item in choiceList.Entries.Concat(anAdditionalEntires))
+				foreach (var item in choiceList.Entries.Concat(anAdditionalEntries))
 				{
 					var choiceListEntry = sqlProjectsDatasource.CreateObject<ChoiceListEntry>();
 					DbInfrastructureConverter.UpdateDbtFromInfrastructure(item, choiceListEntry);

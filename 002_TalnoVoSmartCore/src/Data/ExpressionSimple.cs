@@ -294,7 +294,7 @@ namespace TalnoVo.Smart.Core.Data
             IsAuto = false;
             // IsAuto is reset here after being set to true above. Area is the only type that
             // leaves automatic mode.
-            UnitId = 10300; // m2
+            UnitId = (int)UnitID.MetrDo2;
             SignificantDigitCount = 1;
             ValueRangeFrom = 0.0;
             ValueRangeTo = 1000.0;
@@ -304,7 +304,7 @@ namespace TalnoVo.Smart.Core.Data
           {
             // Zmadywiwane zakresy
             // Z taką definicją MaxValue to za mała liczba by transformować do int32
-            UnitId = 10100; // [W]
+            UnitId = (int)UnitID.Wat;
             SignificantDigitCount = 1;
             // The range is stored as double but bounded by Int32 limits (-2147483648 to
             // 2147483647). A value inside the range can be cast to int without overflow.
@@ -314,7 +314,7 @@ namespace TalnoVo.Smart.Core.Data
           break;
         case ExpressionDefaultType.Temperature:
           {
-            UnitId = 1301; // "degC"
+            UnitId = (int)UnitID.StopienCelsjusza;
             SignificantDigitCount = 1;
             // Zmadywiwane zakresy
             ValueRangeFrom = -50.0;
@@ -323,7 +323,7 @@ namespace TalnoVo.Smart.Core.Data
           break;
         case ExpressionDefaultType.OporCieplnyPowierzchniowy:
           {
-            UnitId = 11250; // W/K
+            UnitId = (int)UnitID.OporCieplnyPowierzchniowyInSI;
             SignificantDigitCount = 3;
             // Zmadywiwane zakresy
             // Z taką definicją MaxValue to za mała liczba by transformować do int32

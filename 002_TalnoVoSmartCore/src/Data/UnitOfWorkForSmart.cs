@@ -737,8 +737,7 @@ namespace TalnoVo.Smart.Core.Data
         {
             lock (_locker)
             {
-                var res = DBD_DatabaseAccess.Table<DBD_ChoiceListKind>().ToList();
-                return res;
+                return DBD_DatabaseAccess.Table<DBD_ChoiceListKind>().ToList();
             }
         }
 
@@ -763,8 +762,7 @@ namespace TalnoVo.Smart.Core.Data
         {
             lock (_locker)
             {
-                var res = DBD_DatabaseAccess.Table<DBD_ResultFileType>().ToList();
-                return res;
+                return DBD_DatabaseAccess.Table<DBD_ResultFileType>().ToList();
             }
         }
 
@@ -788,8 +786,7 @@ namespace TalnoVo.Smart.Core.Data
         {
             lock (_locker)
             {
-                var res = DBD_DatabaseAccess.Table<DBD_SurroundingAboveType>().ToList();
-                return res;
+                return DBD_DatabaseAccess.Table<DBD_SurroundingAboveType>().ToList();
             }
         }
 
@@ -813,8 +810,7 @@ namespace TalnoVo.Smart.Core.Data
         {
             lock (_locker)
             {
-                var res = DBD_DatabaseAccess.Table<DBD_SurroundingUnderType>().ToList();
-                return res;
+                return DBD_DatabaseAccess.Table<DBD_SurroundingUnderType>().ToList();
             }
         }
 
@@ -838,8 +834,7 @@ namespace TalnoVo.Smart.Core.Data
         {
             lock (_locker)
             {
-                var res = DBD_DatabaseAccess.Table<DBD_TypPG>().ToList();
-                return res;
+                return DBD_DatabaseAccess.Table<DBD_TypPG>().ToList();
             }
         }
 
@@ -863,8 +858,7 @@ namespace TalnoVo.Smart.Core.Data
         {
             lock (_locker)
             {
-                var res = DBD_DatabaseAccess.Table<DBD_UnitID>().ToList();
-                return res;
+                return DBD_DatabaseAccess.Table<DBD_UnitID>().ToList();
             }
         }
 
@@ -1136,15 +1130,15 @@ namespace TalnoVo.Smart.Core.Data
         /// Marks every choice list of the given kind in the project for deletion. Nothing is
         /// removed until the unit of work is saved.
         /// </summary>
-        public void RemoveAllChoiseListByListKindAndProjectId(int projectId, ChoiceListKind catalogChoiceListKind)
+        public void RemoveAllChoiceListsByListKindAndProjectId(int projectId, ChoiceListKind catalogChoiceListKind)
         {
-            var choiseLists = GetAllChoiceListsForProject(projectId);
+            var choiceLists = GetAllChoiceListsForProject(projectId);
 
-            foreach (var choiseList in choiseLists)
+            foreach (var choiceList in choiceLists)
             {
-                if (choiseList.ChoiceListKind == catalogChoiceListKind)
+                if (choiceList.ChoiceListKind == catalogChoiceListKind)
                 {
-                    choiseList.Delete();
+                    choiceList.Delete();
                 }
             }
         }

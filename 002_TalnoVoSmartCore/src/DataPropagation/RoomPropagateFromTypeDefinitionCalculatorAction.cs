@@ -15,8 +15,8 @@ namespace TalnoVo.Smart.Core.DataPropagation
 
         public HashSet<int> TriggerFieldIds => _triggerFieldIds ?? (_triggerFieldIds = new HashSet<int>
         {
-            1136,
-            1115
+            Room.FieldIdRoomType,
+            Room.FieldIdTemperature
         });
 
         public void ExecuteForAll(UnitOfWorkForSmart aUnitOfWork, int aProjectId)

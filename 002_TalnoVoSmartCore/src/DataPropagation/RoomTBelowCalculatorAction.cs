@@ -13,13 +13,13 @@ namespace TalnoVo.Smart.Core.DataPropagation
 
 		public HashSet<int> TriggerFieldIds => _triggerFieldIds ?? (_triggerFieldIds = new HashSet<int>
 		{
-			1116,
-			1180,
-			1178,
-			1173,
-			1176,
-			1045,
-			1044
+			Room.FieldIdTemperatureBelow,
+			Storey.FieldIdTemperature,
+			Storey.FieldIdIsHeated,
+			Storey.FieldIdStoreyIndex,
+			Storey.FieldIdSurroundingUnderType,
+			GeneralSettings.FieldIdTGround,
+			GeneralSettings.FieldIdTExternal
 		});
 
 		/// <summary>

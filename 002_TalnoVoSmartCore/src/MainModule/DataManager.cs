@@ -19,14 +19,14 @@ namespace TalnoVo.Smart.Core.MainModule
         /// aHeated, aTemperature and aIsBelowGround are read by the same index, so the other two
         /// must be at least as long as aHeated; an empty aHeated makes Last() throw.
         /// </summary>
-        public static Project CreateProject(UnitOfWorkForSmart aDatasource, int aPackedCode, bool[] aHeated,
+        public static Project CreateProject(UnitOfWorkForSmart aDatasource, int aPacketCode, bool[] aHeated,
             double?[] aTemperature, bool[] aIsBelowGround)
         {
             // CreateObject must give project.Id a value before it is copied into the child objects
             // below.
             var project = aDatasource.CreateObject<Project>();
             project.ProjectId = Guid.NewGuid();
-            project.PacketCode = aPackedCode;
+            project.PacketCode = aPacketCode;
 
             var projectData = aDatasource.CreateObject<ProjectData>();
             projectData.ProjectName = string.Empty;
