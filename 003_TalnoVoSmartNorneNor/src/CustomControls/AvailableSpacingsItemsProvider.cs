@@ -97,11 +97,11 @@ namespace TalnoVo.Smart.NorneNor.CustomControls
 
             // Relies on ViewItems having the same order and length as _selectedPipeSpacingsList,
             // which Setup builds index by index.
-            var currdx = 0;
+            var index = 0;
             foreach (var item in ViewItems)
             {
-                _selectedPipeSpacingsList[currdx].IsSelected = item.IsOn;
-                currdx++;
+                _selectedPipeSpacingsList[index].IsSelected = item.IsOn;
+                index++;
             }
 
             var newPipeSpacing = PipeSpacingHelper.GetSelectedItemSum(_selectedPipeSpacingsList);

@@ -1,10 +1,10 @@
-using if1 = TalnoVo.Smart.NorneNorBase;
+using TalnoVo.Smart.NorneNorBase;
 
 namespace TalnoVo.Smart.NorneNor.CustomControls
 {
-    public partial class CheckListBoxView : if1.CustomPageView
+    public partial class CheckListBoxView : CustomPageView
     {
-        public CheckListBoxView(if1.INavigationData aNavigationData) : base()
+        public CheckListBoxView(INavigationData aNavigationData) : base()
         {
             InitializeComponent();
             this.CreateAndBindPageViewModel();
@@ -17,9 +17,9 @@ namespace TalnoVo.Smart.NorneNor.CustomControls
         /// <summary>
         /// Id and additional data are ignored here.
         /// </summary>
-        protected override if1.BaseSmartViewModel CreatePageViewModel(int anId, object aAdditionalData)
+        protected override BaseSmartViewModel CreatePageViewModel(int anId, object aAdditionalData)
         {
-            return new CheckListBoxViewModel(if1.ApplicationManagerSingleton.Current);
+            return new CheckListBoxViewModel(ApplicationManagerSingleton.Current);
         }
     }
 }

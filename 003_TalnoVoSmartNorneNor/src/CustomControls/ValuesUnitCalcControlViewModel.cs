@@ -10,9 +10,9 @@ namespace TalnoVo.Smart.NorneNor.CustomControls
 		private readonly ApplicationManager _applicationManager;
 		private readonly ICheckListBoxItemsProvider _checkListBoxItemsProvider;
 
-		public ValuesUnitCalcControlViewModel(ApplicationManager anAppliacationManager, ICheckListBoxItemsProvider aCheckListBoxItemsProvider) 
+		public ValuesUnitCalcControlViewModel(ApplicationManager anApplicationManager, ICheckListBoxItemsProvider aCheckListBoxItemsProvider) 
 		{
-			_applicationManager = anAppliacationManager;
+			_applicationManager = anApplicationManager;
 			_checkListBoxItemsProvider = aCheckListBoxItemsProvider;
 		}
 

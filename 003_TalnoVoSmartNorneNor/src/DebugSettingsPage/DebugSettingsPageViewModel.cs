@@ -12,6 +12,7 @@ using TalnoVo.Smart.NorneNorBase;
 using TalnoVo.Smart.NorneNor;
 using TalnoVo.Smart.NorneNor.StartPage;
 using TalnoVo.Smart.NorneNor.MenuPage;
+using TalnoVo.Smart.Core;
 using TalnoVo.Smart.Core.Helpers;
 using TalnoVo.Smart.Core.MainModule;
 using TalnoVo.Smart.NorneNorBase.DependencyServices;
@@ -123,9 +124,9 @@ namespace TalnoVo.Smart.NorneNor.DebugSettingsPage
             // preselected.
             SelectedServerItemsSource = new ObservableCollection<string>
             {
-                "Gold",
-                "Test",
-                "Head",
+                ServerTypes.GOLD,
+                ServerTypes.TEST,
+                ServerTypes.HEAD,
                 "Local",
  			};
         }
@@ -139,7 +140,7 @@ namespace TalnoVo.Smart.NorneNor.DebugSettingsPage
         {
 			XmlDocument xDoc = new XmlDocument();
 			var flavourResourceProvider = ApplicationManagerSingleton.Current.DependencyServiceProvider.Get<IFlavorResourceProvider>();
-			DebugDump anDebugDump = new DebugDump()
+			DebugDump debugDump = new DebugDump()
 			{
                 PartnerName = flavourResourceProvider.PartnerCompanyName,
                 PartnerEmail = flavourResourceProvider.PartnerEmail,
@@ -168,8 +169,8 @@ namespace TalnoVo.Smart.NorneNor.DebugSettingsPage
 			// holds the root element only, with no XML declaration.
 			using (XmlWriter writer = xDoc.CreateNavigator().AppendChild())
 			{
-				XmlSerializer serializer = new XmlSerializer(anDebugDump.GetType());
-				serializer.Serialize(writer, anDebugDump);
+				XmlSerializer serializer = new XmlSerializer(debugDump.GetType());
+				serializer.Serialize(writer, debugDump);
 			}
 			DebugDumpXmlText = xDoc.OuterXml;
         }
@@ -177,9 +178,9 @@ namespace TalnoVo.Smart.NorneNor.DebugSettingsPage
         /// <summary>
         /// Throws InvalidCastException when the resource is not a Color.
         /// </summary>
-        static string ToColorString(Object anColorObject)
+        static string ToColorString(Object aColorObject)
         {
-            return ColorHelpers.ConvertToHexString((Color)anColorObject);
+            return ColorHelpers.ConvertToHexString((Color)aColorObject);
 		}
 
         void FillAvailableLocale()

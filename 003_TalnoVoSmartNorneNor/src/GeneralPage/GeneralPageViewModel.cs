@@ -524,7 +524,7 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
 
                 HeatLossCoefExpression = CreateExpressionViewModel(GeneralSettings.HeatLossCoef, true, true, true, false);
 
-                CorrectionForPerihperalLevelExpression = CreateExpressionViewModel(GeneralSettings.HeatLossCorrectionForPeripheralLevels, true, true, true, false);
+                CorrectionForPeripheralLevelExpression = CreateExpressionViewModel(GeneralSettings.HeatLossCorrectionForPeripheralLevels, true, true, true, false);
 
                 SupplyTemperatureExpression = CreateExpressionViewModel(
                     GeneralSettings.SupplyTemperature,
@@ -817,9 +817,9 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
                     SelectedPipeType = PipeTypeItemsSource.First();
                 }
                 
-                var previuosSelectedSystemPlatesTypeMetka = SelectedSystemPlatesType?.Metka ?? 0; 
+                var previousSelectedSystemPlatesTypeMetka = SelectedSystemPlatesType?.Metka ?? 0; 
                 FillChoiceListFromDb(GetChoiceList(allChoiceLists, ChoiceListKind.SystemPlate, GeneralSettings?.FloorSystem), SelectedSystemPlatesTypeItemsSource);
-                var ssp = SelectedSystemPlatesTypeItemsSource.FirstOrDefault(cli => cli.Metka == previuosSelectedSystemPlatesTypeMetka);
+                var ssp = SelectedSystemPlatesTypeItemsSource.FirstOrDefault(cli => cli.Metka == previousSelectedSystemPlatesTypeMetka);
                 if (ssp != null)
                 {
                     SelectedSystemPlatesType = ssp;
@@ -1083,15 +1083,15 @@ namespace TalnoVo.Smart.NorneNor.GeneralPage
             }
         }
 
-        private IExpressionViewModel? _correctionForPerihperalLevelExpression;
+        private IExpressionViewModel? _correctionForPeripheralLevelExpression;
 
-        public IExpressionViewModel? CorrectionForPerihperalLevelExpression
+        public IExpressionViewModel? CorrectionForPeripheralLevelExpression
         {
-            get => _correctionForPerihperalLevelExpression;
+            get => _correctionForPeripheralLevelExpression;
             private set
             {
-                _correctionForPerihperalLevelExpression = value;
-                OnDataPropertyChanged(nameof(CorrectionForPerihperalLevelExpression));
+                _correctionForPeripheralLevelExpression = value;
+                OnDataPropertyChanged(nameof(CorrectionForPeripheralLevelExpression));
             }
         }
 

@@ -20,7 +20,7 @@ namespace TalnoVo.Smart.NorneNor.MainPage
     public partial class MainPageView : MasterDetailPage, IGestureManager
     {
         private readonly MenuPageView _menuPageView;
-        private bool _exitOnNexBackButtonPress;
+        private bool _exitOnNextBackButtonPress;
 
         public MainPageView()
         {
@@ -203,14 +203,14 @@ namespace TalnoVo.Smart.NorneNor.MainPage
             // 2000 ms exits; after that the flag clears again.
             if (((IElementController)Detail).LogicalChildren[0] is StartPageView)
             {
-                if (_exitOnNexBackButtonPress)
+                if (_exitOnNextBackButtonPress)
                 {
                     return base.OnBackButtonPressed();
                 }
     
                 ToastManager.ShowToastShort(TextResources.PressBackAgainToExit);
-                _exitOnNexBackButtonPress = true;
-                Device.StartTimer(TimeSpan.FromMilliseconds(2000), () => _exitOnNexBackButtonPress = false);
+                _exitOnNextBackButtonPress = true;
+                Device.StartTimer(TimeSpan.FromMilliseconds(2000), () => _exitOnNextBackButtonPress = false);
     
                 return true;
             }

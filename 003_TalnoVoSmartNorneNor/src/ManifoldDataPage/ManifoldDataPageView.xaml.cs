@@ -19,7 +19,7 @@ namespace TalnoVo.Smart.NorneNor.ManifoldDataPage
         {
             // The manifold ID received from CreateAndBindPageViewModel selects which manifold the
             // view model edits.
-            return new MainfoldDataPageViewModel(ApplicationManagerSingleton.Current, aManifoldId);
+            return new ManifoldDataPageViewModel(ApplicationManagerSingleton.Current, aManifoldId);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace TalnoVo.Smart.NorneNor.MenuPage
             InitializeComponent();
 
             // Safe-area padding is applied on iOS only.
-            if(Device.RuntimePlatform == "iOS")
+            if(Device.RuntimePlatform == Device.iOS)
             {
                 On<iOS>().SetUseSafeArea(true);
             }

@@ -74,9 +74,9 @@ namespace TalnoVo.Smart.NorneNor.MenuPage
 				LoadData();
 				DeselectMenuItem();
 				OnPropertyChanged(nameof(SelectedMenuItem));
-				// The first run, or a missing or invalid designer email, selects the item with
-				// order index 1100; otherwise 1200 is selected.
-				var searchedOrderIndex = _isFirstRun ? 1100 : 1200;
+				// The first run, or a missing or invalid designer email, selects the settings
+				// entry; otherwise the start entry is selected.
+				var searchedOrderIndex = (int)(_isFirstRun ? MainMenu.OrderIndex.SettingsPageMenuItem : MainMenu.OrderIndex.StartPageMenuItem);
 				SelectMenuItem(MenuItems.FirstOrDefault(mi => mi.OrderIndex == searchedOrderIndex));
 				OnPropertyChanged(nameof(SelectedMenuItem));
 			}
@@ -105,10 +105,10 @@ namespace TalnoVo.Smart.NorneNor.MenuPage
 				}
 
 				// Adds the common item with the lowest order index, alongside the project items.
-				var item2 = MainMenu.MenuItems.OfType<ICommonMenuItem>().OrderBy(mi => mi.OrderIndex).FirstOrDefault();
-				if (item2 != null)
+				var firstCommonItem = MainMenu.MenuItems.OfType<ICommonMenuItem>().OrderBy(mi => mi.OrderIndex).FirstOrDefault();
+				if (firstCommonItem != null)
 				{
-					_menuPageItems.Add(item2);
+					_menuPageItems.Add(firstCommonItem);
 				}
 				RefreshStoreysInMenu();
 				SelectMenuItem(MenuItems.FirstOrDefault(mi => mi is ProjectMenuItemViewModel));
@@ -168,23 +168,23 @@ namespace TalnoVo.Smart.NorneNor.MenuPage
 					// Storey entries are added only when an item with order index 200 exists. They
 					// follow it as 201, 202 and so on, two per heated storey, so three heated
 					// storeys take 201 to 206.
-					var orderIndex = 200;
+					var orderIndex = (int)MainMenu.OrderIndex.ProjectPageMenuItem;
 					if (_menuPageItems.FirstOrDefault(mI => mI.OrderIndex == orderIndex) != null)
 					{
 						foreach (var item in GetTemporaryDataSource().GetAllStoreysForProjectOrdered(ApplicationManager.ProjectID).Where(s => s.IsHeated))
 						{
-							var StoreyName = StoreyManager.GetStoreyName(item, $"[{TextResources.rsNoName}]", 25);
+							var storeyName = StoreyManager.GetStoreyName(item, $"[{TextResources.rsNoName}]", 25);
 							_menuPageItems.Add(new WithIdMenuItemViewModel
 							{
 								OrderIndex = ++orderIndex,
-								Title = $"{TextResources.strKondygnacja} {StoreyName} ({TextResources.sDane})",
+								Title = $"{TextResources.strKondygnacja} {storeyName} ({TextResources.sDane})",
 								Id = item.Id,
 								TargetType = typeof(StoreyDataPage.StoreyDataPageView)
 							});
 							_menuPageItems.Add(new WithIdMenuItemViewModel
 							{
 								OrderIndex = ++orderIndex,
-								Title = $"{TextResources.strKondygnacja} {StoreyName} ({TextResources.strSekcjeRzutLong})",
+								Title = $"{TextResources.strKondygnacja} {storeyName} ({TextResources.strSekcjeRzutLong})",
 								Id = item.Id,
 								TargetType = typeof(StoreyViewPage.StoreyViewPageView)
 							});
@@ -329,9 +329,9 @@ namespace TalnoVo.Smart.NorneNor.MenuPage
 		{
 			ApplicationManagerSingleton.Current.Menu.HideMenu();
 			var versionID = ResourceReader.GetVersionID();
-			var frpService = ApplicationManagerSingleton.Current.DependencyServiceProvider.Get<IFlavorResourceProvider>();
-			var productContact = frpService.PacketContact;
-			Application.Current.MainPage.DisplayAlert(frpService.AppName,
+			var flavorResourceProvider = ApplicationManagerSingleton.Current.DependencyServiceProvider.Get<IFlavorResourceProvider>();
+			var productContact = flavorResourceProvider.PacketContact;
+			Application.Current.MainPage.DisplayAlert(flavorResourceProvider.AppName,
 				string.Format("{0}{1}: {2}.{3}{0}{0}{4}: {5}{6}{7}:{8}{9}", Environment.NewLine,
 				TextResources.strOpisProjektuWersjaProgramu, versionID.Version, versionID.Subversion,
 				TextResources.Revision, versionID.PublicationRelease,

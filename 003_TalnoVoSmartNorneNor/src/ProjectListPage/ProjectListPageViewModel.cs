@@ -24,7 +24,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectListPage
         /// <summary>
         /// Both flags start false, so the first view is by modification date, newest first.
         /// </summary>
-        private bool _currectSortAscending = false;
+        private bool _currentSortAscending = false;
 
         public class ProjectListItemViewModel : BaseViewModel
         {
@@ -122,7 +122,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectListPage
                 // current direction.
                 if (byName == _currentSortByName)
                 {
-                    _currectSortAscending = !_currectSortAscending;
+                    _currentSortAscending = !_currentSortAscending;
                 }
                 else
                 {
@@ -189,7 +189,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectListPage
 
         private string GetSortOrderCharacter()
         {
-            return _currectSortAscending ? "▲ " : "▼ ";
+            return _currentSortAscending ? "▲ " : "▼ ";
         }
 
         private void FillProjectListAndSometimesDeleteProjectsWithEmptyName()
@@ -206,7 +206,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectListPage
 
                     // Multiplying by -1 reverses the primary key only; for example, descending by
                     // date puts a date of 5 May before 1 May.
-                    var result = (_currentSortByName ? nameResult : dateResult) * (_currectSortAscending ? 1 : -1);
+                    var result = (_currentSortByName ? nameResult : dateResult) * (_currentSortAscending ? 1 : -1);
 
                     if (result == 0)
                     {

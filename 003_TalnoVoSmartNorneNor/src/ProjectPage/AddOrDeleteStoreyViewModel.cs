@@ -38,7 +38,7 @@ namespace TalnoVo.Smart.NorneNor.ProjectPage
         /// <summary>
         /// Half the owning storey's row height, one unit less on iOS.
         /// </summary>
-        public float RowHeight => StoreyViewModel.RowHeight / 2 - (Device.RuntimePlatform == "iOS" ? 1 : 0);
+        public float RowHeight => StoreyViewModel.RowHeight / 2 - (Device.RuntimePlatform == Device.iOS ? 1 : 0);
 
         public string ButtonText => _addOrDeleteStoreyType == AddOrDeleteStoreyType.DeleteStorey ? "-" : "+";
 

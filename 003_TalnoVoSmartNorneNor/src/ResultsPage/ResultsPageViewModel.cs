@@ -28,7 +28,7 @@ namespace TalnoVo.Smart.NorneNor.ResultsPage
 
 		private ICommand _calculateCommand;
 					
-		private bool _isCaclulateBtnEnabled = true;
+		private bool _isCalculateBtnEnabled = true;
 		
         private bool _isCalculationOnServer;
 
@@ -119,16 +119,16 @@ namespace TalnoVo.Smart.NorneNor.ResultsPage
 			}
 		}
 
-		public bool IsCaclulateBtnEnabled
+		public bool IsCalculateBtnEnabled
 		{
 			set
 			{
-				if (_isCaclulateBtnEnabled == value) return;
-				_isCaclulateBtnEnabled = value;
-				OnPropertyChanged(nameof(IsCaclulateBtnEnabled));
+				if (_isCalculateBtnEnabled == value) return;
+				_isCalculateBtnEnabled = value;
+				OnPropertyChanged(nameof(IsCalculateBtnEnabled));
 			}
 			[DebuggerStepThrough]
-			get { return _isCaclulateBtnEnabled; }
+			get { return _isCalculateBtnEnabled; }
 		}
 
 		#endregion Calculate button
@@ -142,7 +142,7 @@ namespace TalnoVo.Smart.NorneNor.ResultsPage
                 if (_isCalculationOnServer == value) return;
                 _isCalculationOnServer = value;
                 OnPropertyChanged(nameof(IsCalculationOnServer));
-				OnPropertyChanged(nameof(IsCaclulateBtnEnabled));
+				OnPropertyChanged(nameof(IsCalculateBtnEnabled));
             }
             [DebuggerStepThrough]
             get { return _isCalculationOnServer; }
@@ -391,11 +391,11 @@ namespace TalnoVo.Smart.NorneNor.ResultsPage
             {
                 // When no page maps to the id, or validation refuses the jump, the backing field
                 // is cleared directly so the setter does not run SelectPageByError again.
-                var si = NavigatorManager.GetPageNavigationData(DataSource, itemId);
+                var navigationData = NavigatorManager.GetPageNavigationData(DataSource, itemId);
 
-                if ((si != null) && ValidatePage(NavigationDirection.Both, si.TargetType))
+                if ((navigationData != null) && ValidatePage(NavigationDirection.Both, navigationData.TargetType))
                 {
-                    ApplicationManager.Menu.OpenPage(si);
+                    ApplicationManager.Menu.OpenPage(navigationData);
                 }
                 else
                 {
@@ -482,12 +482,12 @@ namespace TalnoVo.Smart.NorneNor.ResultsPage
             IsErrorListViewVisible = false;
 
             IsShowDiagnosticsBtnEnabled = !anIsCalculationOnServer;
-            IsCaclulateBtnEnabled = !anIsCalculationOnServer;
+            IsCalculateBtnEnabled = !anIsCalculationOnServer;
             IsShowMaterialsBtnEnabled = !anIsCalculationOnServer;
             IsShowParametersBtnEnabled = !anIsCalculationOnServer;
             IsSendProjectBtnEnabled = !anIsCalculationOnServer;
 
-            // Set last because its setter also raises the change for IsCaclulateBtnEnabled.
+            // Set last because its setter also raises the change for IsCalculateBtnEnabled.
             IsCalculationOnServer = anIsCalculationOnServer;
         }
 

@@ -35,7 +35,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
             InitializeComponent();
             // Requires ObjectID to hold a value; it is passed on as the room ID.
             CreateAndBindPageViewModel(aNavigationData.ObjectID.Value, null);
-            SizeChanged += GeneralPageView_SizeChanged;
+            SizeChanged += RoomPageView_SizeChanged;
             DataFillingFocusJump();
         }
 
@@ -74,10 +74,10 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
         public void Dispose()
         {
             // Detaches the handler so the page stops reacting to size changes once disposed.
-            SizeChanged -= GeneralPageView_SizeChanged;
+            SizeChanged -= RoomPageView_SizeChanged;
         }
 
-        private void GeneralPageView_SizeChanged(object sender, EventArgs e)
+        private void RoomPageView_SizeChanged(object sender, EventArgs e)
         {
             ScrollToBottom();
         }

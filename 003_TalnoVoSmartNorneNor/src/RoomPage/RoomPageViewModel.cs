@@ -63,9 +63,9 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
         {
             get
             {
-                string t = string.IsNullOrEmpty(Room.Name) ? "[" + TextResources.rsNoName + "]" : Room.Name;
+                string name = string.IsNullOrEmpty(Room.Name) ? "[" + TextResources.rsNoName + "]" : Room.Name;
 
-                return $"{TextResources.sDanePomieszczenia}: {t}";
+                return $"{TextResources.sDanePomieszczenia}: {name}";
             }
         }
 
@@ -230,7 +230,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
         private ObservableCollection<ManifoldChooseViewModel> _manifolds;
 
         public UnitCalcControlViewModel ManifoldAutoViewModel => 
-            _manifoldIsAuto ?? (_manifoldIsAuto = new UnitCalcControlViewModel
+            _manifoldAutoViewModel ?? (_manifoldAutoViewModel = new UnitCalcControlViewModel
             {
                 IsUnitVisible = false,
                 IsPencilAutoVisible = true,
@@ -249,7 +249,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
                     OnPropertyChanged(nameof(SelectedManifoldIndex));
                 }
             });
-        private UnitCalcControlViewModel _manifoldIsAuto;
+        private UnitCalcControlViewModel _manifoldAutoViewModel;
 
         public IExpressionViewModel TemperatureBelow => 
             _temperatureBelow ?? (_temperatureBelow = CreateExpressionViewModel(Room.TemperatureBelow, true, true, true, false, null, null, null));
@@ -306,7 +306,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
         public bool SelectedCoveringIsOtherAndUnderfloorHeatingEnabled => IsUnderfloorHeatingEnabled && SelectedCoveringIsOther;
 
         public UnitCalcControlViewModel CoveringAutoViewModel =>
-            _coveringIsAuto ?? (_coveringIsAuto = new UnitCalcControlViewModel
+            _coveringAutoViewModel ?? (_coveringAutoViewModel = new UnitCalcControlViewModel
             {
                 IsUnitVisible = false,
                 IsPencilAutoVisible = true,
@@ -321,7 +321,7 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
                     OnPropertyChanged(nameof(SelectedCoveringIsOtherAndUnderfloorHeatingEnabled));
                 }
             });
-        private UnitCalcControlViewModel _coveringIsAuto;
+        private UnitCalcControlViewModel _coveringAutoViewModel;
 
         public IExpressionViewModel CoveringResistanceFloor =>
             _coveringResistanceFloor ?? (_coveringResistanceFloor = CreateExpressionViewModel(Room.CoveringResistanceFloor, true, true, true, false, null, null, null));
@@ -433,8 +433,8 @@ namespace TalnoVo.Smart.NorneNor.RoomPage
             ShowStorey = !ShowStorey;
         }
 
-        public ICommand ScrollViewTappedCommand => _scrollViewTapped ?? (_scrollViewTapped = new Command<TapEventArgs>(OnScrollViewTapped));
-        private ICommand _scrollViewTapped;
+        public ICommand ScrollViewTappedCommand => _scrollViewTappedCommand ?? (_scrollViewTappedCommand = new Command<TapEventArgs>(OnScrollViewTapped));
+        private ICommand _scrollViewTappedCommand;
 
         private void OnScrollViewTapped(TapEventArgs e)
         {

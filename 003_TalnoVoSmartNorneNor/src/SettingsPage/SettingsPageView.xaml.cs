@@ -3,8 +3,6 @@ using TalnoVo.Smart.NorneNorBase;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using ControllController = TalnoVo.Smart.NorneNorBase.ApplicationManagerSingleton;
-
 namespace TalnoVo.Smart.NorneNor.SettingsPage
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
@@ -12,7 +10,7 @@ namespace TalnoVo.Smart.NorneNor.SettingsPage
     {
         /// <summary>
         /// aNavigationData is accepted but never used; the view model is always built from
-        /// ControllController.Current.
+        /// ApplicationManagerSingleton.Current.
         /// </summary>
         public SettingsPageView(INavigationData aNavigationData)
         {
@@ -25,7 +23,7 @@ namespace TalnoVo.Smart.NorneNor.SettingsPage
 
         protected override BaseSmartViewModel CreatePageViewModel(int anId, object aAdditionalData)
         {
-            return new SettingsPageViewModel(ControllController.Current);
+            return new SettingsPageViewModel(ApplicationManagerSingleton.Current);
         }
     }
 }

@@ -24,8 +24,7 @@ namespace TalnoVo.Smart.NorneNor.SettingsPage
             _staticProjectData = DataSource.GetStaticProjectData();
             _flavorResourceProvider = ApplicationManagerSingleton.Current.DependencyServiceProvider.Get<IFlavorResourceProvider>();
             AvailablePackets = new ObservableCollection<Packet>(_flavorResourceProvider.AvailablePackets);
-            var selectedPacket = AvailablePackets.FirstOrDefault(p => p.Code == _staticProjectData.PacketCode);
-            SelectedPacket = selectedPacket;
+            SelectedPacket = AvailablePackets.FirstOrDefault(p => p.Code == _staticProjectData.PacketCode);
         }
 
         protected override INavigationData GetBackPage()
@@ -63,14 +62,14 @@ namespace TalnoVo.Smart.NorneNor.SettingsPage
         /// </summary>
         private void GoButtonClicked()
         {
-            var naviagtionData = new NavigationData(typeof(StartPageView));
-            if (!ValidatePage(NavigationDirection.Forward, naviagtionData.TargetType))
+            var navigationData = new NavigationData(typeof(StartPageView));
+            if (!ValidatePage(NavigationDirection.Forward, navigationData.TargetType))
             {
                 return;
             }
 
             _staticProjectData.IsFirstRun = false;
-            ApplicationManager.Menu.OpenPage(naviagtionData);
+            ApplicationManager.Menu.OpenPage(navigationData);
         }
 
         public string UserNameText
@@ -178,20 +177,18 @@ namespace TalnoVo.Smart.NorneNor.SettingsPage
 
         private static bool CheckIsEmailNotEmpty(string anEmail)
         {
-            var result = !string.IsNullOrEmpty(anEmail);
-            return result;
+            return !string.IsNullOrEmpty(anEmail);
         }
 
         private static bool CheckIsEmailValid(string anEmail)
         {
             // The input is lowercased before matching, so the pattern only needs to list lowercase
             // letters.
-            var result = Regex.Match(anEmail?.ToLower(),
+            return Regex.Match(anEmail?.ToLower(),
                 @"^(?(" + "\")" + "(" + "\".+?(?<!\\\\)" + "\"@)|" +
                 @"(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))" +
                 @"(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9]" +
                 @"[\-a-z0-9]{0,22}[a-z0-9]))$").Success;
-            return result;
         }
 
         /// <summary>
@@ -233,9 +230,9 @@ namespace TalnoVo.Smart.NorneNor.SettingsPage
             // "DynamicText", so the labels re-read TextResources under the new locale. A new label
             // property only refreshes if it follows this naming.
             var propertiesToUpdate = GetType().GetTypeInfo().DeclaredProperties.Where(pi => pi.PropertyType == typeof(string)).Select(pi => pi.Name).Where(n => n.EndsWith("DynamicText"));
-            foreach (var propertie in propertiesToUpdate)
+            foreach (var propertyName in propertiesToUpdate)
             {
-                OnPropertyChanged(propertie);
+                OnPropertyChanged(propertyName);
             }
         }
 

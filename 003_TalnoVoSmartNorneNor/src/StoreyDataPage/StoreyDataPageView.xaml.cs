@@ -14,13 +14,13 @@ public partial class StoreyDataPageView : CustomPageView
     this.InitializeComponent();
     // Runs after InitializeComponent so the bindings declared in XAML already exist when the view
     // model is attached.
-    this.CreateAndBindPageViewModel(aNavigationData.ObjectID.Value, (object) null);
+    this.CreateAndBindPageViewModel(aNavigationData.ObjectID.Value, null);
   }
 
   protected override BaseSmartViewModel CreatePageViewModel(
     int aStoreyId,
     object aAdditionalData)
   {
-    return (BaseSmartViewModel) new StoreyDataPageViewModel(ApplicationManagerSingleton.Current, aStoreyId);
+    return new StoreyDataPageViewModel(ApplicationManagerSingleton.Current, aStoreyId);
   }
 }

@@ -54,8 +54,7 @@ namespace TalnoVo.Smart.NorneNor.StoreyDataPage
 			}
 			else
 			{
-				var nav = new NavigationData(typeof(StoreyViewPageView), _storeyId, null); 
-				return nav;
+				return new NavigationData(typeof(StoreyViewPageView), _storeyId, null);
 			}
 		}
 

@@ -41,17 +41,17 @@ namespace TalnoVo.Smart.NorneNor.StoreyViewPage
         /// </summary>
         protected override void OnSizeAllocated(double width, double height)
         {
-            bool IsPortrait = height > width;
+            bool isPortrait = height > width;
 
-            Toolbar.SetValue(Grid.RowProperty, IsPortrait ? 1 : 0);
-            Toolbar.SetValue(Grid.RowSpanProperty, IsPortrait ? 1 : 2);
-            Toolbar.SetValue(StackLayout.OrientationProperty, IsPortrait ? StackOrientation.Horizontal : StackOrientation.Vertical);
-            Toolbar.SetValue(Grid.ColumnSpanProperty, IsPortrait ? 2 : 1);
+            Toolbar.SetValue(Grid.RowProperty, isPortrait ? 1 : 0);
+            Toolbar.SetValue(Grid.RowSpanProperty, isPortrait ? 1 : 2);
+            Toolbar.SetValue(StackLayout.OrientationProperty, isPortrait ? StackOrientation.Horizontal : StackOrientation.Vertical);
+            Toolbar.SetValue(Grid.ColumnSpanProperty, isPortrait ? 2 : 1);
 
 
-            StoreyImageViewControl.SetValue(Grid.RowSpanProperty, IsPortrait ? 1 : 2);
-            StoreyImageViewControl.SetValue(Grid.ColumnProperty, IsPortrait ? 0 : 1);
-            StoreyImageViewControl.SetValue(Grid.ColumnSpanProperty, IsPortrait ? 2 : 1);
+            StoreyImageViewControl.SetValue(Grid.RowSpanProperty, isPortrait ? 1 : 2);
+            StoreyImageViewControl.SetValue(Grid.ColumnProperty, isPortrait ? 0 : 1);
+            StoreyImageViewControl.SetValue(Grid.ColumnSpanProperty, isPortrait ? 2 : 1);
 
             base.OnSizeAllocated(width, height);
         }

@@ -57,8 +57,8 @@ namespace TalnoVo.Smart.NorneNor.StoreyViewPage
 			var allProjectStoreys = DataSource.GetAllStoreysForProjectOrdered(ProjectId);
 			foreach (Storey storey in allProjectStoreys)
 			{
-				var rooomsForStorey = DataSource.GetAllRoomsForStorey(storey.Id);
-				if (rooomsForStorey.Any())
+				var roomsForStorey = DataSource.GetAllRoomsForStorey(storey.Id);
+				if (roomsForStorey.Any())
 				{
 					return true;
 				}
@@ -100,8 +100,7 @@ namespace TalnoVo.Smart.NorneNor.StoreyViewPage
 			get
 			{
 				var storeyName = MainModule.StoreyManager.GetStoreyName(Storey, "[" + Lang.Resources.TextResources.rsNoName + "]");
-				var title = Lang.Resources.TextResources.strSekcjeRzutLong + ": " + storeyName;
-				return title;
+				return Lang.Resources.TextResources.strSekcjeRzutLong + ": " + storeyName;
 			}
 		}
 
@@ -147,21 +146,21 @@ namespace TalnoVo.Smart.NorneNor.StoreyViewPage
         #endregion
         #region Methods
 
-        private void SetActiveTool(StoreyImageViewTool anTool)
+        private void SetActiveTool(StoreyImageViewTool aTool)
 		{
 			var activeTool = StoreyImageViewControlViewModel.ActiveTool;
 
-			StoreyImageViewControlViewModel.ActiveTool = anTool;
+			StoreyImageViewControlViewModel.ActiveTool = aTool;
 			// The tool is stored as an int and read back by GetActiveTool, so the choice survives
 			// restarts. SavePropertiesAsync is not awaited, so a save failure goes unnoticed here.
-			Application.Current.Properties["ACTIVE_TOOL"] = (int)anTool;
+			Application.Current.Properties["ACTIVE_TOOL"] = (int)aTool;
 			Application.Current.SavePropertiesAsync();
 
 			// The property names are built from the enum member names, so they only reach the
 			// bindings if every tool has a matching ToolXBackgroundColor property. Both the old
 			// and the new tool are raised so that one highlight clears and the other appears.
 			OnPropertyChanged($"Tool{activeTool}BackgroundColor");
-			OnPropertyChanged($"Tool{anTool}BackgroundColor");
+			OnPropertyChanged($"Tool{aTool}BackgroundColor");
 		}
 
 		protected StoreyImageViewTool GetActiveTool()

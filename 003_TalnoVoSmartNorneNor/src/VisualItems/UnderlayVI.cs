@@ -25,7 +25,7 @@ namespace TalnoVo.Smart.NorneNor.VisualItems
 
         public int DataItemId => _storey.Id;
 
-        public UnderlayVI(ApplicationManager anApplicationManager, UnitOfWorkForSmart aDataSource, Storey aStorey, TalnoVo.Controls.IViewInfo aViewInfo) : base(aDataSource, anApplicationManager.ProjectID, aViewInfo)
+        public UnderlayVI(ApplicationManager anApplicationManager, UnitOfWorkForSmart aDataSource, Storey aStorey, IViewInfo aViewInfo) : base(aDataSource, anApplicationManager.ProjectID, aViewInfo)
         {
             _applicationManager = anApplicationManager;
             _storey = aStorey;

@@ -325,10 +325,10 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             {
                 // Returns the links that must follow the item when it is moved or deleted. Other
                 // item kinds return null, not an empty array, so callers check for null.
-                case IRoomVI roomVI when roomVI is IRoomVI room:
+                case IRoomVI room:
                     return VisualItems.OfType<IRoomManifoldLinkVI>()
                         .Where(l => l.Room == room.DataItem).ToArray();
-                case IManifoldVI manifoldVI when manifoldVI is IManifoldVI manifold:
+                case IManifoldVI manifold:
                     return VisualItems.OfType<IRoomManifoldLinkVI>()
                         .Where(l => l.Manifold == manifold.DataItem).ToArray();
                 default:
@@ -476,8 +476,6 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             if (nearOtherVI != null)
                 return;
 
-            var viewInfo = this;
-
             // The id is taken as LastRoomId + 1. The counter is bumped only after CreateRoom
             // returns a room, so a failed creation does not consume an id.
             var id = _storey.LastRoomId + 1;
@@ -488,7 +486,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 
             _storey.LastRoomId++;
 
-            var visualItem = new RoomVI(DataSource, ApplicationManager.ProjectID, newRoom, false, aWorldPoint, viewInfo, VisualItemScaleProvider);
+            var visualItem = new RoomVI(DataSource, ApplicationManager.ProjectID, newRoom, false, aWorldPoint, this, VisualItemScaleProvider);
 
             visualItem.UpdateViewPositionAndScale();
             VisualItems.Add(visualItem);
@@ -503,8 +501,6 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             if (nearOtherVI != null)
                 return;
 
-            var viewInfo = this;
-
             // The manifold number follows the number of manifold items currently shown; after a
             // deletion, a number that a remaining manifold's name still carries is skipped.
             var id = VisualItems.OfType<ManifoldVI>().Count() + 1;
@@ -513,7 +509,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             var newManifold = MainModule.DataManager.CreateManifold(DataSource, _storey, id, aWorldPoint.X,
                 aWorldPoint.Y);
 
-            var visualItem = new ManifoldVI(DataSource, ApplicationManager.ProjectID, newManifold, aWorldPoint, viewInfo, VisualItemScaleProvider);
+            var visualItem = new ManifoldVI(DataSource, ApplicationManager.ProjectID, newManifold, aWorldPoint, this, VisualItemScaleProvider);
 
             visualItem.UpdateViewPositionAndScale();
             VisualItems.Add(visualItem);
@@ -544,10 +540,10 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 
             // Links attached to the room or manifold are deleted first, so no link is left
             // pointing at a removed item. A single Save then persists all deletions.
-            var sensistivityRelatedItems = GetAdditionalItemsToUpdateOrDelete(visualItem);
-            if (sensistivityRelatedItems != null)
+            var sensitivityRelatedItems = GetAdditionalItemsToUpdateOrDelete(visualItem);
+            if (sensitivityRelatedItems != null)
             {
-                foreach (var relatedVI in sensistivityRelatedItems)
+                foreach (var relatedVI in sensitivityRelatedItems)
                 {
                     relatedVI.DeleteDataItem();
                     VisualItems.Remove(relatedVI);
@@ -658,7 +654,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             // On Android only the file provider's save permission is checked. On iOS both the
             // photo and camera permissions must be granted. Other platforms pass without a check,
             // and any exception counts as denied.
-            if (Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.Android)
             {
                 var fileManager = ApplicationManager.DependencyServiceProvider.Get<IFileProvider>();
 
@@ -671,7 +667,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
                     result = false;
                 }
             }
-            else if (Device.RuntimePlatform == "iOS")
+            else if (Device.RuntimePlatform == Device.iOS)
             {
                 try
                 {
@@ -818,7 +814,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 
             // The smaller ratio fits both axes. Example: a 400x800 viewport with 200x100 view
             // units gives min(2, 8) = 2.
-            var viewScale = Math.Min((double) ViewportWidth / vpw, (double) ViewportHeight / vph);
+            var viewScale = Math.Min(ViewportWidth / vpw, ViewportHeight / vph);
 
             // A non-positive or NaN result leaves the current viewport unchanged. This covers an
             // empty bounding box or an invalid viewport size.

@@ -17,7 +17,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 		public static readonly BindableProperty VisualItemsProperty = BindableProperty.Create(
 			nameof(VisualItems),
 			typeof(ObservableCollection<IVisualItem>),
-			typeof(StoreyImageViewControl));
+			typeof(ViewportBehavior));
 
 		private AbsoluteLayout _layoutControl;
 

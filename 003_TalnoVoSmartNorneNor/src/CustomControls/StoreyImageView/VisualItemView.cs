@@ -11,15 +11,13 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
         public int ID { get; set; }
 
         /// <summary>
-        /// Two-way, default false. The change callback casts the bindable to a BoxView and does
-        /// nothing more.
+        /// Two-way, default false. The change callback does nothing.
         /// </summary>
         public static readonly BindableProperty IsResultUpToDateProperty =
             BindableProperty.Create(nameof(IsResultUpToDate), typeof(bool), typeof(VisualItemView), false, BindingMode.TwoWay, propertyChanged: IsResultUpToDatePropertyChanged);
 
         private static void IsResultUpToDatePropertyChanged(BindableObject aBindable, object aOldvalue, object aNewvalue)
         {
-            MR.Gestures.BoxView boxView = (MR.Gestures.BoxView)aBindable;
         }
 
         public bool IsResultUpToDate

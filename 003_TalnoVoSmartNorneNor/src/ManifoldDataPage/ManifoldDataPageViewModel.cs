@@ -11,13 +11,13 @@ namespace TalnoVo.Smart.NorneNor.ManifoldDataPage
     /// This is the view model for editing one manifold's name, type and cabinet. Each choice can be
     /// picked from a project choice list or left to automatic selection.
     /// </summary>
-    internal class MainfoldDataPageViewModel : NavigablePageViewModel
+    internal class ManifoldDataPageViewModel : NavigablePageViewModel
     {
         /// <summary>
         /// Settings are read for the application's current project. The manifold is loaded by its
         /// id.
         /// </summary>
-        public MainfoldDataPageViewModel(ApplicationManager anApplicationManager, int aManifoldId) : base(anApplicationManager)
+        public ManifoldDataPageViewModel(ApplicationManager anApplicationManager, int aManifoldId) : base(anApplicationManager)
         {
             GeneralSettings = DataSource.GetGeneralSettingsForProject(anApplicationManager.ProjectID);
             Manifold = DataSource.GetManifoldById(aManifoldId);

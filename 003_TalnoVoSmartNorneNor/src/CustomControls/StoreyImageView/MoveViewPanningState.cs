@@ -7,7 +7,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
 {
     internal class MoveViewPanningState : IPanningState
     {
-        private Action RefresVisualItemsAction { get; }
+        private Action RefreshVisualItemsAction { get; }
 
         private IViewInfo ViewInfo { get; }
         private IPanningStateContext PanningContext { get; }
@@ -15,7 +15,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
         public MoveViewPanningState(IPanningStateContext aPanningStateContext, ApplicationManager anApplicationManager, IViewInfo aViewInfo, Action aRefreshVisualItemsAction)
         {
             ViewInfo = aViewInfo;
-            RefresVisualItemsAction = aRefreshVisualItemsAction;
+            RefreshVisualItemsAction = aRefreshVisualItemsAction;
             PanningContext = aPanningStateContext;
         }
 
@@ -41,7 +41,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             ViewInfo.ViewportTranslationX += aDeltaDistanceView.X;
             ViewInfo.ViewportTranslationY += aDeltaDistanceView.Y;
             // Redraw only after both axes change, so no frame shows a half-applied move.
-            RefresVisualItemsAction();
+            RefreshVisualItemsAction();
         }
     }
 }
