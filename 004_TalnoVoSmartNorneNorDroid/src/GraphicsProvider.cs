@@ -14,11 +14,11 @@ namespace TalnoVo.Smart.NorneNor_Droid
         /// The target size is taken as given, so the aspect ratio changes unless the caller keeps
         /// it; output is always JPEG at quality 100, even for PNG input.
         /// </summary>
-        public byte[] ResizeImage(byte[] anImageData, int anNewImageWidth, int aNewImageHeight)
+        public byte[] ResizeImage(byte[] anImageData, int aNewImageWidth, int aNewImageHeight)
         {
             using (var originalImage = BitmapFactory.DecodeByteArray(anImageData, 0, anImageData.Length))
             {
-                using (var scaledBitmap = Bitmap.CreateScaledBitmap(originalImage, anNewImageWidth, aNewImageHeight, false))
+                using (var scaledBitmap = Bitmap.CreateScaledBitmap(originalImage, aNewImageWidth, aNewImageHeight, false))
                 {
                     using (var returnStream = new MemoryStream())
                     {
@@ -56,11 +56,11 @@ namespace TalnoVo.Smart.NorneNor_Droid
                 var matrix = new Matrix();
                 matrix.PostRotate(anAngle);
                 using (var originalImage = BitmapFactory.DecodeStream(ms))
-                using (var scaledBitmap = Bitmap.CreateBitmap(originalImage, 0, 0, originalImage.Width, originalImage.Height, matrix, true))
+                using (var rotatedBitmap = Bitmap.CreateBitmap(originalImage, 0, 0, originalImage.Width, originalImage.Height, matrix, true))
                 {
                     using (var outputImage = new MemoryStream())
                     {
-                        scaledBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, outputImage);
+                        rotatedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, outputImage);
                         return outputImage.ToArray();
                     }
                 }

@@ -15,14 +15,12 @@ namespace TalnoVo.Smart.NorneNor_Droid
         }
 
         /// <summary>
-        /// The "en" start value is overwritten at once; the English fallback happens only after
-        /// both the full locale and its language part fail.
+        /// The English fallback happens only after both the full locale and its language part fail.
         /// </summary>
         public CultureInfo GetCurrentCultureInfo()
         {
-            var netLanguage = "en";
             // Java locales use underscores (en_GB) while .NET expects hyphens (en-GB).
-            netLanguage = AndroidToDotnetLanguage(Java.Util.Locale.Default.ToString().Replace("_", "-"));
+            var netLanguage = AndroidToDotnetLanguage(Java.Util.Locale.Default.ToString().Replace("_", "-"));
             CultureInfo ci = null;
             try
             {

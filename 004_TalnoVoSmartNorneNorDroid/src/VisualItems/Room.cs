@@ -44,8 +44,8 @@ namespace TalnoVo.Smart.NorneNor_Droid.VisualItems
             var radiusPixel = DrawHelper.DipToPx(RoomView.IsSelected ? RoomView.RadiusSelected : RoomView.Radius, _pixelDensity) - 2 * strokeWidth;
             var strokePaint = DrawHelper.GetStrokePaint(strokeWidth, RoomView.StrokeColor.ToAndroid());
 
-            var xCenter = DrawHelper.DipToPx((double)RoomView.Width / 2, _pixelDensity);
-            var yCenter = DrawHelper.DipToPx((double)RoomView.Height / 2, _pixelDensity);
+            var xCenter = DrawHelper.DipToPx(RoomView.Width / 2, _pixelDensity);
+            var yCenter = DrawHelper.DipToPx(RoomView.Height / 2, _pixelDensity);
 
             var fillPaint = DrawHelper.GetFillPaint(RoomView.FillColor.ToAndroid());
             canvas.DrawCircle(xCenter, yCenter, radiusPixel, fillPaint);
@@ -54,7 +54,7 @@ namespace TalnoVo.Smart.NorneNor_Droid.VisualItems
 
             //Draw room name
             Paint textPaint = DrawHelper.GetTextPaint(strokeWidth / 4f, RoomView.StrokeColor.ToAndroid());
-            textPaint.TextSize = (float)radiusPixel * 0.5f;
+            textPaint.TextSize = radiusPixel * 0.5f;
             float measuredTextWidth = textPaint.MeasureText(RoomView.Name);
             // The baseline is a third of the radius above the dividing line, keeping the name in
             // the upper half.
@@ -63,7 +63,7 @@ namespace TalnoVo.Smart.NorneNor_Droid.VisualItems
             //draw room area
             var roomArea = $"{RoomView.Area} {RoomView.AreaUnit}";
             Paint textPaintArea = DrawHelper.GetTextPaint(strokeWidth / 8f, RoomView.StrokeColor.ToAndroid());
-            textPaintArea.TextSize = (float)radiusPixel * 0.35f;
+            textPaintArea.TextSize = radiusPixel * 0.35f;
             float measuredTextWidthArea = textPaintArea.MeasureText(roomArea);
             // The baseline sits half a radius plus one stroke below the centre, in the lower half.
             var yAreaBaseLine = yCenter + radiusPixel / 2 + strokeWidth;
@@ -106,7 +106,7 @@ namespace TalnoVo.Smart.NorneNor_Droid.VisualItems
                     textPaintQ.TextSize = radiusPixel * 0.3f;
                     // Adding half the text size to the baseline roughly centres the digits
                     // vertically on the centre line.
-                    canvas.DrawText(pgCount, (float)(xLeft + widthText), (float)(yCenter + textPaintQ.TextSize / 2), textPaintQ);
+                    canvas.DrawText(pgCount, xLeft + widthText, yCenter + textPaintQ.TextSize / 2, textPaintQ);
                 }
 
                 // F register
@@ -115,15 +115,15 @@ namespace TalnoVo.Smart.NorneNor_Droid.VisualItems
                 textPaintF.SetTypeface(GetISSmartFont(this.Context));
                 textPaintF.TextSize = radiusPixel * 0.8f;
                 float measuredFIconWidth = textPaintF.MeasureText(fIcon);
-                canvas.DrawText(fIcon, (float)(xCenterR - measuredFIconWidth / 2), (float)(yCenter + textPaintF.TextSize / 3), textPaintF);
+                canvas.DrawText(fIcon, xCenterR - measuredFIconWidth / 2, yCenter + textPaintF.TextSize / 3, textPaintF);
 
                 // P register
-                var PSpacing = RoomView.PipeSpacing;
+                var pipeSpacing = RoomView.PipeSpacing;
                 Paint textPaintP = DrawHelper.GetTextPaint(strokeWidth / 8f, RoomView.IsResultUpToDate ? RoomView.StrokeColor.ToAndroid() : Color.Gray);
                 textPaintP.TextSize = radiusPixel * 0.3f;
-                float measuredPWidth = textPaintP.MeasureText(PSpacing);
+                float measuredPWidth = textPaintP.MeasureText(pipeSpacing);
                 // Right-aligned against the box's right edge.
-                canvas.DrawText(PSpacing, (float)(xRight - measuredPWidth), (float)(yCenter + textPaintP.TextSize / 2), textPaintP);
+                canvas.DrawText(pipeSpacing, xRight - measuredPWidth, yCenter + textPaintP.TextSize / 2, textPaintP);
             }
         }
 
