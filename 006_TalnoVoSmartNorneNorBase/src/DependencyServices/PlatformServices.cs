@@ -22,7 +22,7 @@ namespace TalnoVo.Smart.NorneNorBase.DependencyServices
 
     public interface IGraphicsProvider
     {
-        byte[] ResizeImage(byte[] anImageData, int anNewImageWidth, int aNewImageHeight);
+        byte[] ResizeImage(byte[] anImageData, int aNewImageWidth, int aNewImageHeight);
 
         byte[] RotateImageIfNeeded(byte[] anImageData);
 
