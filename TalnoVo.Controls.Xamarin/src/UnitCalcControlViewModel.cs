@@ -13,7 +13,7 @@ namespace TalnoVo.Controls
     /// </summary>
     public class UnitCalcControlViewModel : BaseViewModel, IUnitCalcControlViewModel
     {
-        #region UnitCalcControlViewModel Part 1 - Unit Change to Auto change
+        #region Unit
 
         [SuppressMessage("ReSharper", "UnusedMember.Global")]
         public string Unit
@@ -32,9 +32,9 @@ namespace TalnoVo.Controls
         public Action<string> UnitSetter { get; set; }
 
         public bool IsUnitVisible { get; set; }
-        #endregion UnitCalcControlViewModel Part 1 - Unit Change to Auto change
+        #endregion Unit
 
-        #region UnitCalcControlViewModel Part 2 - Auto change
+        #region Auto change
         private const int PencilIconPadding = 5;
 
         private const int PencilIconSize = 16;
@@ -90,6 +90,6 @@ namespace TalnoVo.Controls
         public Func<bool> IsAutoGetter { get; set; }
 
         public Action<bool> IsAutoSetter { get; set; }
-        #endregion UnitCalcControlViewModel Part 2 - Auto change
+        #endregion Auto change
     }
 }
