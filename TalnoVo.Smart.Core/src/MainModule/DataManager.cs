@@ -167,9 +167,7 @@ namespace TalnoVo.Smart.Core.MainModule
         {
             var manifold = aDatasource.CreateObject<Manifold>();
 
-            // Same naming as rooms, with the prefix in front so manifold names differ from room
-            // names on the same storey.
-            manifold.Name = StoreyManager.ManifoldSymbolPrefix + string.Format("{0}{1:D2}", aStorey.Name, aManifoldNumber);
+            manifold.Name = GetManifoldName(aStorey, aManifoldNumber);
             manifold.StoreyId = aStorey.Id;
             manifold.X = aPosX;
             manifold.Y = aPosY;
@@ -177,6 +175,15 @@ namespace TalnoVo.Smart.Core.MainModule
             aDatasource.Save();
 
             return manifold;
+        }
+
+        /// <summary>
+        /// Same naming as rooms, with the prefix in front so manifold names differ from room names
+        /// on the same storey.
+        /// </summary>
+        public static string GetManifoldName(Storey aStorey, int aManifoldNumber)
+        {
+            return StoreyManager.ManifoldSymbolPrefix + string.Format("{0}{1:D2}", aStorey.Name, aManifoldNumber);
         }
     }
 }

@@ -1,5 +1,4 @@
 using TalnoVo.Smart.NorneNorBase;
-using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -15,17 +14,10 @@ namespace TalnoVo.Smart.NorneNor.StoreyViewPage
 
         public StoreyViewPageView(INavigationData aNavigationData)
         {
-            try
-            {
-                InitializeComponent();
+            InitializeComponent();
 
-                // ObjectID.Value throws if ObjectID is null; the catch passes that on to the opener.
-                CreateAndBindPageViewModel(aNavigationData.ObjectID.Value, null);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            // ObjectID.Value throws if ObjectID is null, and the opener gets that exception.
+            CreateAndBindPageViewModel(aNavigationData.ObjectID.Value, null);
         }
 
         protected override BaseSmartViewModel CreatePageViewModel(int anId, object aAdditionalData)

@@ -504,7 +504,7 @@ namespace TalnoVo.Smart.NorneNor.CustomControls.StoreyImageView
             // The manifold number follows the number of manifold items currently shown; after a
             // deletion, a number that a remaining manifold's name still carries is skipped.
             var id = VisualItems.OfType<ManifoldVI>().Count() + 1;
-            while (VisualItems.OfType<ManifoldVI>().Any(m => m.Name == MainModule.StoreyManager.ManifoldSymbolPrefix + string.Format("{0}{1:D2}", _storey.Name, id)))
+            while (VisualItems.OfType<ManifoldVI>().Any(m => m.Name == MainModule.DataManager.GetManifoldName(_storey, id)))
                 id++;
             var newManifold = MainModule.DataManager.CreateManifold(DataSource, _storey, id, aWorldPoint.X,
                 aWorldPoint.Y);
